@@ -174,7 +174,6 @@ namespace UnityEngine {
 					if (Callback(mb, "Start") is IEnumerator e) mb.StartCoroutine(e);
 				}
 			foreach (MonoBehaviour mb in Behaviours()) if (mb && mb.started && mb.isActiveAndEnabled) Callback(mb, "Update");
-			foreach (MonoBehaviour mb in Behaviours()) if (mb && mb.started && mb.isActiveAndEnabled) Callback(mb, "LateUpdate");
 			foreach (MonoBehaviour.InvokeEntry inv in invokes.ToArray()) {
 				if (!invokes.Contains(inv) || inv.time > now + 1e-6) continue;
 				if (!inv.owner) { invokes.Remove(inv); continue; }
@@ -221,7 +220,6 @@ namespace UnityEngine {
 				if (y is IEnumerator inner) { c.stack.Push(inner); continue; }
 				c.wait = y;
 				if (y is WaitForSeconds s) c.until = now + s.seconds;
-				if (y is WaitForSecondsRealtime r) { c.wait = new WaitForSeconds(0); c.until = now + r.seconds; }
 				return;
 			}
 			c.done = true;
@@ -258,7 +256,6 @@ namespace UnityEngine {
 		public static void RegisterPrefab(string path, Func<GameObject> build) { Engine.prefabs[path] = build; Engine.templates.Remove(path); }
 		public static void RegisterResource(string path, Object asset) => Engine.resources[path] = asset;
 		public static void ClearRegistry() { Engine.scenes.Clear(); Engine.sceneOrder.Clear(); Engine.prefabs.Clear(); Engine.templates.Clear(); Engine.resources.Clear(); }
-		/// <summary>One frame: Starts, Updates, LateUpdates, invokes, coroutines, end of frame, destroys, a pending scene load.</summary>
 		public static void Frame() => Engine.RunFrame();
 		public static void Run(float seconds) { int n = Math.Max(1, (int)Math.Round(seconds * 60f)); for (int i = 0; i < n && !QuitRequested; i++) Frame(); }
 		/// <summary>Input.touches for the next frame only.</summary>
@@ -280,7 +277,6 @@ namespace UnityEngine {
 		internal bool awoken, started;
 		internal class InvokeEntry { internal MonoBehaviour owner; internal string name; internal double time; internal float repeat; }
 
-		public bool useGUILayout { get; set; } = true;
 		public static void print(object message) => Debug.Log(message);
 
 		public void Invoke(string methodName, float time) => Engine.invokes.Add(new InvokeEntry { owner = this, name = methodName, time = Engine.now + Math.Max(0, time) });
@@ -318,15 +314,12 @@ namespace UnityEngine {
 		internal int stepped;
 	}
 	public sealed class WaitForSeconds : YieldInstruction { internal readonly float seconds; public WaitForSeconds(float seconds) { this.seconds = seconds; } }
-	public sealed class WaitForSecondsRealtime : YieldInstruction { internal readonly float seconds; public WaitForSecondsRealtime(float seconds) { this.seconds = seconds; } }
 	public sealed class WaitForEndOfFrame : YieldInstruction { }
-	public sealed class WaitForFixedUpdate : YieldInstruction { }
 	public sealed class WaitUntil : YieldInstruction { internal readonly Func<bool> predicate; public WaitUntil(Func<bool> predicate) { this.predicate = predicate; } }
 
 	public static class Time {
 		public static float deltaTime { get; internal set; } = 1f / 60f;
 		public static float unscaledDeltaTime { get; internal set; } = 1f / 60f;
-		public static float fixedDeltaTime { get; set; } = 0.02f;
 		public static float timeScale { get; set; } = 1f;
 		public static float time => (float)Engine.now;
 		public static float unscaledTime { get; internal set; }
@@ -339,11 +332,8 @@ namespace UnityEngine {
 	public enum TouchPhase { Began, Moved, Stationary, Ended, Canceled }
 	public struct Touch {
 		public Vector2 position { get; set; }
-		public Vector2 deltaPosition { get; set; }
 		public TouchPhase phase { get; set; }
 		public int fingerId { get; set; }
-		public int tapCount { get; set; }
-		public float deltaTime { get; set; }
 	}
 	public enum KeyCode { None = 0, Backspace = 8, Tab = 9, Return = 13, Escape = 27, Space = 32, Alpha0 = 48, Alpha1, Alpha2, Alpha3, A = 97, D = 100, S = 115, W = 119, UpArrow = 273, DownArrow, RightArrow, LeftArrow, Menu = 319, Mouse0 = 323 }
 
@@ -355,41 +345,26 @@ namespace UnityEngine {
 		public static Touch[] touches => touchList;
 		public static int touchCount => touchList.Length;
 		public static Touch GetTouch(int i) => touchList[i];
-		public static bool touchSupported => true;
-		public static bool multiTouchEnabled { get; set; }
 		public static bool GetKeyUp(KeyCode k) => keysUp.Contains(k);
 		public static bool GetKeyDown(KeyCode k) => false;
 		public static bool GetKey(KeyCode k) => false;
-		public static bool GetMouseButtonDown(int b) => b == 0 && touchList.Any(t => t.phase == TouchPhase.Began);
-		public static bool GetMouseButton(int b) => b == 0 && touchList.Any(t => t.phase != TouchPhase.Ended && t.phase != TouchPhase.Canceled);
-		public static bool GetMouseButtonUp(int b) => b == 0 && touchList.Any(t => t.phase == TouchPhase.Ended);
-		public static Vector3 mousePosition => touchList.Length > 0 ? (Vector3)touchList[0].position : Vector3.zero;
 	}
 
 	public static class Screen {
 		public static int width { get; set; } = 720;
 		public static int height { get; set; } = 1280;
-		public static float dpi => 320f;
-		public static int sleepTimeout { get; set; }
 	}
 
-	public static class SleepTimeout { public const int NeverSleep = -1, SystemSetting = -2; }
 }
 
 namespace UnityEngine.SceneManagement {
 	public struct Scene {
 		public string name { get; internal set; }
-		public int buildIndex => Engine.sceneOrder.IndexOf(name);
-		public bool isLoaded => name == Engine.activeScene;
-		public bool IsValid() => !string.IsNullOrEmpty(name);
 	}
-	public enum LoadSceneMode { Single, Additive }
 	public static class SceneManager {
 		/// <summary>At the end of this frame: destroys the roots not kept by DontDestroyOnLoad, builds the registered scene.</summary>
 		public static void LoadScene(string sceneName) => Engine.pendingScene = sceneName;
-		public static void LoadScene(string sceneName, LoadSceneMode mode) => LoadScene(sceneName);
 		public static void LoadScene(int index) => LoadScene(Engine.sceneOrder[index]);
 		public static Scene GetActiveScene() => new Scene { name = Engine.activeScene };
-		public static int sceneCountInBuildSettings => Engine.sceneOrder.Count;
 	}
 }

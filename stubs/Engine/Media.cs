@@ -3,7 +3,6 @@ using System;
 using System.Linq;
 
 namespace UnityEngine {
-	public enum CameraClearFlags { Skybox = 1, SolidColor = 2, Depth = 3, Nothing = 4 }
 
 	/// <summary>Always orthographic: the view is orthographicSize high (half) and aspect x that wide, looking along the camera's forward.</summary>
 	public class Camera : Behaviour {
@@ -11,10 +10,6 @@ namespace UnityEngine {
 		public float orthographicSize { get; set; } = 5f;
 		public float nearClipPlane { get; set; } = 0.3f;
 		public float farClipPlane { get; set; } = 1000f;
-		public float fieldOfView { get; set; } = 60f;
-		public float depth { get; set; }
-		public int cullingMask { get; set; } = -1;
-		public CameraClearFlags clearFlags { get; set; } = CameraClearFlags.SolidColor;
 		public Color backgroundColor { get; set; } = new Color(0.19f, 0.3f, 0.47f, 0f);
 		public float aspect => (float)Screen.width / Screen.height;
 		public int pixelWidth => Screen.width;
@@ -33,9 +28,6 @@ namespace UnityEngine {
 			Vector3 l = Quaternion.Inverse(transform.rotation) * (p - transform.position);
 			return new Vector3((l.x / w + 1f) / 2f * Screen.width, (l.y / h + 1f) / 2f * Screen.height, l.z);
 		}
-		public Vector3 ViewportToWorldPoint(Vector3 p) => ScreenToWorldPoint(new Vector3(p.x * Screen.width, p.y * Screen.height, p.z));
-		public Vector3 WorldToViewportPoint(Vector3 p) { Vector3 s = WorldToScreenPoint(p); return new Vector3(s.x / Screen.width, s.y / Screen.height, s.z); }
-		public Vector3 ScreenToViewportPoint(Vector3 p) => new Vector3(p.x / Screen.width, p.y / Screen.height, p.z);
 		/// <summary>From the screen point on the near plane along the camera's forward.</summary>
 		public Ray ScreenPointToRay(Vector3 p) => new Ray(ScreenToWorldPoint(new Vector3(p.x, p.y, nearClipPlane)), transform.forward);
 	}
@@ -87,7 +79,6 @@ namespace UnityEngine {
 		public bool isTrigger { get; set; }
 		public Vector2 offset { get; set; }
 		public virtual Bounds bounds => new Bounds(transform.position, Vector3.zero);
-		public bool OverlapPoint(Vector2 p) { Bounds b = bounds; return p.x >= b.min.x && p.x <= b.max.x && p.y >= b.min.y && p.y <= b.max.y; }
 	}
 	/// <summary>As in Unity, the bounds have no depth: z is the object's z.</summary>
 	public class BoxCollider2D : Collider2D {
@@ -95,28 +86,19 @@ namespace UnityEngine {
 		public override Bounds bounds => World(transform, offset, new Vector3(size.x, size.y, 0));
 		static Bounds World(Transform t, Vector2 o, Vector3 s) => Collider.World(t, new Vector3(o.x, o.y, 0), s);
 	}
-	public class Rigidbody2D : Component { public bool isKinematic { get; set; } public float gravityScale { get; set; } = 1; }
 
 	public class Texture : Object {
 		public int width { get; set; }
 		public int height { get; set; }
 	}
-	/// <summary>Holds the bytes it was given; size read from a PNG header when there is one.</summary>
+	/// <summary>Holds the bytes it was given (no decoding).</summary>
 	public class Texture2D : Texture {
 		public byte[] data = new byte[0];
 		public Texture2D(int width, int height) { this.width = width; this.height = height; }
 		public bool LoadImage(byte[] bytes) {
 			data = bytes ?? new byte[0];
-			if (data.Length >= 24 && data[0] == 0x89 && data[1] == 'P') {
-				width = (data[16] << 24) | (data[17] << 16) | (data[18] << 8) | data[19];
-				height = (data[20] << 24) | (data[21] << 16) | (data[22] << 8) | data[23];
-				return true;
-			}
-			width = height = 8; // Unity's "?" image for data it cannot decode
-			return false;
+			return data.Length > 0;
 		}
-		public byte[] EncodeToPNG() => data;
-		public void Apply() { }
 	}
 
 	/// <summary>An image part; make a blank one with Sprite.Create("name", width, height).</summary>
@@ -137,15 +119,12 @@ namespace UnityEngine {
 		public bool enabled { get; set; } = true;
 		public int sortingOrder { get; set; }
 		public string sortingLayerName { get; set; } = "Default";
-		public int sortingLayerID { get; set; }
-		public bool isVisible => enabled && gameObject.activeInHierarchy;
 		public virtual Bounds bounds => new Bounds(transform.position, Vector3.zero);
 	}
 	public class SpriteRenderer : Renderer {
 		public Sprite sprite { get; set; }
 		public Color color { get; set; } = Color.white;
 		public bool flipX { get; set; }
-		public bool flipY { get; set; }
 		public override Bounds bounds => sprite == null ? base.bounds : Collider.World(transform, Vector3.zero, sprite.bounds.size);
 	}
 
@@ -154,22 +133,21 @@ namespace UnityEngine {
 		/// <summary>Stand-in helper: a silent named clip.</summary>
 		public static AudioClip Create(string name, float length = 1f) => new AudioClip { name = name, length = length };
 	}
-	/// <summary>Plays nothing: an enabled source on an active object logs "[sound] &lt;clip name&gt;".</summary>
-	public class AudioSource : Behaviour {
+	/// <summary>Plays nothing: an enabled source on an active object logs "[sound] &lt;clip name&gt;"; with playOnAwake its clip plays when it is enabled.</summary>
+	public class AudioSource : MonoBehaviour {
 		public AudioClip clip { get; set; }
 		public bool playOnAwake { get; set; } = true;
 		public bool loop { get; set; }
 		public float volume { get; set; } = 1f;
-		public float pitch { get; set; } = 1f;
 		public bool mute { get; set; }
 		public bool isPlaying { get; private set; }
 		bool CanPlay => enabled && gameObject.activeInHierarchy;
 		public void Play() { if (!CanPlay || clip == null) return; isPlaying = true; Debug.Log("[sound] " + clip.name); }
-		public void Play(ulong delay) => Play();
 		public void PlayOneShot(AudioClip c, float volumeScale = 1f) { if (CanPlay && c != null) Debug.Log("[sound] " + c.name); }
 		public void Stop() => isPlaying = false;
+		void OnEnable() { if (playOnAwake) Play(); }
+		void OnDisable() => isPlaying = false;
 		public void Pause() => isPlaying = false;
-		public void UnPause() => isPlaying = clip != null;
 	}
 
 	public class ParticleSystem : Component {
@@ -177,10 +155,6 @@ namespace UnityEngine {
 		public void Play() => Play(true);
 		public void Play(bool withChildren) => isPlaying = true;
 		public void Stop() => isPlaying = false;
-		public void Stop(bool withChildren) => isPlaying = false;
-		public void Clear() { }
-		public void Emit(int count) { }
-		public struct Particle { public Vector3 position { get; set; } public float remainingLifetime { get; set; } }
 	}
 	/// <summary>Legacy particle value (unused data holder).</summary>
 	public struct Particle { public Vector3 position { get; set; } public float energy { get; set; } public Color color { get; set; } }
@@ -192,11 +166,5 @@ namespace UnityEngine {
 		public void SetBool(string name, bool value) => parameters[name] = value;
 		public bool GetBool(string name) => parameters.TryGetValue(name, out object v) && v is bool b && b;
 		public void SetTrigger(string name) => parameters[name] = true;
-		public void ResetTrigger(string name) => parameters.Remove(name);
-		public void SetInteger(string name, int value) => parameters[name] = value;
-		public int GetInteger(string name) => parameters.TryGetValue(name, out object v) && v is int i ? i : 0;
-		public void SetFloat(string name, float value) => parameters[name] = value;
-		public float GetFloat(string name) => parameters.TryGetValue(name, out object v) && v is float f ? f : 0f;
-		public void Play(string state) => parameters["state"] = state;
 	}
 }

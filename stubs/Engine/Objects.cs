@@ -8,15 +8,12 @@ using System.Reflection;
 namespace UnityEngine {
 	public enum SendMessageOptions { RequireReceiver, DontRequireReceiver }
 	public enum Space { World, Self }
-	public enum HideFlags { None }
 
 	public class Object {
 		string objName = "";
 		internal bool destroyed;
 		public virtual string name { get => objName; set => objName = value; }
-		public HideFlags hideFlags { get; set; }
 		internal Object ShallowCopy() => (Object)MemberwiseClone();
-		public int GetInstanceID() => System.Runtime.CompilerServices.RuntimeHelpers.GetHashCode(this);
 
 		public static implicit operator bool(Object o) => !ReferenceEquals(o, null) && !o.destroyed;
 		public static bool operator ==(Object a, Object b) {
@@ -74,7 +71,6 @@ namespace UnityEngine {
 
 		public bool activeSelf => activeSelfValue;
 		public bool activeInHierarchy => activeSelfValue && (transform.parent == null || transform.parent.gameObject.activeInHierarchy);
-		public bool isStatic { get; set; }
 		public void SetActive(bool value) {
 			if (value == activeSelfValue) return;
 			bool was = activeInHierarchy;
@@ -236,10 +232,6 @@ namespace UnityEngine {
 			Vector3 v = Quaternion.Inverse(localRotation) * (p - localPosition);
 			return new Vector3(D(v.x, localScale.x), D(v.y, localScale.y), D(v.z, localScale.z));
 		}
-		public Vector3 TransformDirection(Vector3 d) => rotation * d;
-		public Vector3 InverseTransformDirection(Vector3 d) => Quaternion.Inverse(rotation) * d;
-		public void Translate(Vector3 d, Space space = Space.Self) => position += space == Space.Self ? rotation * d : d;
-		public void Translate(float x, float y, float z) => Translate(new Vector3(x, y, z));
 		public void Rotate(Vector3 euler, Space space = Space.Self) {
 			Quaternion q = Quaternion.Euler(euler);
 			if (space == Space.Self) localRotation = localRotation * q; else rotation = q * rotation;
@@ -259,8 +251,6 @@ namespace UnityEngine {
 			foreach (string part in n.Split('/')) { t = t.children.FirstOrDefault(c => c.gameObject && c.name == part); if (t == null) return null; }
 			return t;
 		}
-		public Transform FindChild(string n) => Find(n);
-		public bool IsChildOf(Transform p) { for (Transform t = this; t != null; t = t.parentValue) if (t == p) return true; return false; }
 		public int GetSiblingIndex() => parentValue == null ? 0 : parentValue.children.IndexOf(this);
 		public void SetSiblingIndex(int i) {
 			if (parentValue == null) return;

@@ -7,7 +7,6 @@ using System.Text;
 using UnityEngine.SocialPlatforms;
 
 namespace UnityEngine {
-	public enum LogType { Error, Assert, Warning, Log, Exception }
 
 	/// <summary>Lines go to EngineHost.Logged, and to the console when EngineHost.Echo.</summary>
 	public static class Debug {
@@ -16,23 +15,11 @@ namespace UnityEngine {
 			if (EngineHost.Echo) Console.Out.WriteLine(line);
 		}
 		public static void Log(object message) => Write(message?.ToString() ?? "Null");
-		public static void Log(object message, Object context) => Log(message);
-		public static void LogFormat(string format, params object[] args) => Log(string.Format(format, args));
 		public static void LogWarning(object message) => Write("Warning: " + message);
-		public static void LogWarning(object message, Object context) => LogWarning(message);
 		public static void LogError(object message) => Write("Error: " + message);
-		public static void LogError(object message, Object context) => LogError(message);
-		public static void LogErrorFormat(string format, params object[] args) => LogError(string.Format(format, args));
 		public static void LogException(Exception exception) => Write("Exception: " + exception);
-		public static void LogException(Exception exception, Object context) => LogException(exception);
-		public static void Assert(bool condition, object message = null) { if (!condition) Write("Assertion failed: " + message); }
-		public static void DrawLine(Vector3 a, Vector3 b, Color c = default, float d = 0) { }
-		public static void DrawRay(Vector3 a, Vector3 b, Color c = default, float d = 0) { }
-		public static bool isDebugBuild => true;
 	}
 
-	public enum RuntimePlatform { WindowsEditor = 7, Android = 11, IPhonePlayer = 8, LinuxPlayer = 13 }
-	public enum SystemLanguage { English = 10 }
 
 	public static class Application {
 		internal static string persistentDataPathValue;
@@ -47,27 +34,15 @@ namespace UnityEngine {
 				return persistentDataPathValue;
 			}
 		}
-		public static string dataPath => persistentDataPath;
-		public static string temporaryCachePath => persistentDataPath;
 		public static string identifier { get; set; } = "com.example.blockpuzzle";
-		public static string bundleIdentifier => identifier;
 		public static string version { get; set; } = "1.0";
-		public static string productName { get; set; } = "Block Puzzle";
-		public static string companyName { get; set; } = "Example";
 		public static int targetFrameRate { get; set; } = -1;
-		public static bool runInBackground { get; set; }
-		public static RuntimePlatform platform => RuntimePlatform.Android;
 		public static bool isEditor => false;
-		public static bool isMobilePlatform => true;
-		public static bool isPlaying => true;
-		public static SystemLanguage systemLanguage => SystemLanguage.English;
-		public static NetworkReachability internetReachability => NetworkReachability.ReachableViaLocalAreaNetwork;
 		/// <summary>No browser here: logs "[url] &lt;url&gt;".</summary>
 		public static void OpenURL(string url) => Debug.Log("[url] " + url);
 		/// <summary>Sets EngineHost.QuitRequested; the host ends its loop.</summary>
 		public static void Quit() { EngineHost.QuitRequested = true; Debug.Log("[app] quit"); }
 	}
-	public enum NetworkReachability { NotReachable, ReachableViaCarrierDataNetwork, ReachableViaLocalAreaNetwork }
 
 	/// <summary>Key/value store kept in persistentDataPath/playerprefs.txt (lines "type key value", escaped), written on every change.</summary>
 	public static class PlayerPrefs {
@@ -124,9 +99,6 @@ namespace UnityEngine {
 			return Engine.resources.TryGetValue(path, out Object o) ? o : null;
 		}
 		public static T Load<T>(string path) where T : Object => Load(path) as T;
-		public static Object Load(string path, Type type) { Object o = Load(path); return type.IsInstanceOfType(o) ? o : null; }
-		public static T[] LoadAll<T>(string path) where T : Object => Engine.resources.Where(kv => kv.Key.StartsWith(path)).Select(kv => kv.Value).OfType<T>().ToArray();
-		public static void UnloadUnusedAssets() { }
 	}
 
 	/// <summary>A real download (System.Net.Http; file:// read from disk), done when a coroutine waits on it or a result is read.</summary>
@@ -163,7 +135,6 @@ namespace UnityEngine {
 	/// <summary>A stand-in Android device on which no other app is installed: package lookups find nothing.</summary>
 	public class AndroidJavaObject : IDisposable {
 		public string className { get; }
-		readonly Dictionary<string, object> fields = new Dictionary<string, object>();
 		public AndroidJavaObject(string className, params object[] args) { this.className = className; }
 		public void Call(string methodName, params object[] args) {
 			if (methodName == "startActivity") Debug.Log("[android] startActivity");
@@ -183,8 +154,6 @@ namespace UnityEngine {
 		}
 		public void CallStatic(string methodName, params object[] args) { }
 		public T CallStatic<T>(string methodName, params object[] args) => Call<T>(methodName, args);
-		public T Get<T>(string fieldName) => fields.TryGetValue(fieldName, out object v) ? (T)v : default;
-		public void Set<T>(string fieldName, T value) => fields[fieldName] = value;
 		public void Dispose() { }
 	}
 	public class AndroidJavaClass : AndroidJavaObject {
@@ -205,7 +174,6 @@ namespace UnityEngine {
 			public string userName => "";
 			public string id => "0";
 			public void Authenticate(Action<bool> callback) { Debug.Log("[social] sign-in failed: no platform"); callback?.Invoke(false); }
-			public void Authenticate(Action<bool, string> callback) { Debug.Log("[social] sign-in failed: no platform"); callback?.Invoke(false, "no platform"); }
 			public void Authenticate(ILocalUser user, Action<bool> callback) => Authenticate(callback);
 			public void ReportScore(long score, string board, Action<bool> callback) { Debug.Log("[social] no platform: score not reported"); callback?.Invoke(false); }
 			public void ShowLeaderboardUI() => Debug.Log("[social] no platform: no leaderboard");

@@ -41,8 +41,6 @@ namespace UnityEngine {
 		public int sortingOrder { get; set; }
 		public string sortingLayerName { get; set; } = "Default";
 		public bool overrideSorting { get; set; }
-		public float planeDistance { get; set; } = 100f;
-		public float scaleFactor { get; set; } = 1f;
 	}
 	public class CanvasGroup : Behaviour {
 		public float alpha { get; set; } = 1f;
@@ -50,8 +48,6 @@ namespace UnityEngine {
 		public bool blocksRaycasts { get; set; } = true;
 	}
 	public enum TextAnchor { UpperLeft, UpperCenter, UpperRight, MiddleLeft, MiddleCenter, MiddleRight, LowerLeft, LowerCenter, LowerRight }
-	public enum FontStyle { Normal, Bold, Italic, BoldAndItalic }
-	public class Font : Object { }
 }
 
 namespace UnityEngine.UI {
@@ -63,7 +59,6 @@ namespace UnityEngine.UI {
 		public bool raycastTarget { get; set; } = true;
 		public RectTransform rectTransform => transform as RectTransform;
 		public Canvas canvas => GetComponentInParent<Canvas>();
-		public void CrossFadeAlpha(float alpha, float duration, bool ignoreTimeScale) { Color c = color; c.a = alpha; color = c; }
 		public virtual void SetNativeSize() { }
 	}
 	public class MaskableGraphic : Graphic { }
@@ -72,21 +67,15 @@ namespace UnityEngine.UI {
 		public string text { get; set; } = "";
 		public int fontSize { get; set; } = 14;
 		public TextAnchor alignment { get; set; }
-		public FontStyle fontStyle { get; set; }
-		public Font font { get; set; }
-		public bool supportRichText { get; set; } = true;
-		public bool resizeTextForBestFit { get; set; }
 	}
 
 	public class Image : MaskableGraphic {
 		public enum Type { Simple, Sliced, Tiled, Filled }
 		public enum FillMethod { Horizontal, Vertical, Radial90, Radial180, Radial360 }
 		public Sprite sprite { get; set; }
-		public Sprite overrideSprite { get => sprite; set => sprite = value; }
 		public Type type { get; set; }
 		public FillMethod fillMethod { get; set; }
 		public float fillAmount { get; set; } = 1f;
-		public bool fillClockwise { get; set; } = true;
 		public bool preserveAspect { get; set; }
 		/// <summary>The RectTransform takes the sprite's pixel size.</summary>
 		public override void SetNativeSize() { if (sprite != null && rectTransform != null) rectTransform.sizeDelta = sprite.rect.size; }
@@ -94,7 +83,6 @@ namespace UnityEngine.UI {
 
 	public class RawImage : MaskableGraphic {
 		public Texture texture { get; set; }
-		public Rect uvRect { get; set; } = new Rect(0, 0, 1, 1);
 		public override void SetNativeSize() { if (texture != null && rectTransform != null) rectTransform.sizeDelta = new Vector2(texture.width, texture.height); }
 	}
 
@@ -104,17 +92,12 @@ namespace UnityEngine.UI {
 		public Sprite selectedSprite { get; set; }
 		public Sprite disabledSprite { get; set; }
 	}
-	public struct ColorBlock {
-		public Color normalColor, highlightedColor, pressedColor, selectedColor, disabledColor;
-		public float colorMultiplier, fadeDuration;
-	}
 
 	public class Selectable : MonoBehaviour {
 		public enum Transition { None, ColorTint, SpriteSwap, Animation }
 		public bool interactable { get; set; } = true;
 		public Transition transition { get; set; } = Transition.ColorTint;
 		public SpriteState spriteState { get; set; }
-		public ColorBlock colors { get; set; }
 		Graphic target;
 		/// <summary>The target graphic; by default the Image on the same object.</summary>
 		public Graphic targetGraphic { get => target ? target : GetComponent<Image>(); set => target = value; }
@@ -128,19 +111,4 @@ namespace UnityEngine.UI {
 		void IEventHolder.CopyEvents() => onClick = (ButtonClickedEvent)onClick.CopyTo(new ButtonClickedEvent());
 	}
 
-	public class Toggle : Selectable, IEventHolder {
-		public class ToggleEvent : UnityEvent<bool> { }
-		bool on;
-		public ToggleEvent onValueChanged { get; set; } = new ToggleEvent();
-		public bool isOn { get => on; set { if (on == value) return; on = value; onValueChanged.Invoke(value); } }
-		void IEventHolder.CopyEvents() => onValueChanged = (ToggleEvent)onValueChanged.CopyTo(new ToggleEvent());
-	}
-
-	public class CanvasScaler : MonoBehaviour {
-		public enum ScaleMode { ConstantPixelSize, ScaleWithScreenSize, ConstantPhysicalSize }
-		public ScaleMode uiScaleMode { get; set; }
-		public Vector2 referenceResolution { get; set; } = new Vector2(800, 600);
-		public float matchWidthOrHeight { get; set; }
-	}
-	public class GraphicRaycaster : MonoBehaviour { }
 }
