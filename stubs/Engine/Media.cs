@@ -132,6 +132,7 @@ namespace UnityEngine {
 		public float length { get; set; } = 1f;
 		/// <summary>Stand-in helper: a silent named clip.</summary>
 		public static AudioClip Create(string name, float length = 1f) => new AudioClip { name = name, length = length };
+		public static AudioClip Create(string name, int lengthSamples, int channels, int frequency, bool stream) => Create(name, (float)lengthSamples / frequency);
 	}
 	/// <summary>Plays nothing: an enabled source on an active object logs "[sound] &lt;clip name&gt;"; with playOnAwake its clip plays when it is enabled.</summary>
 	public class AudioSource : MonoBehaviour {

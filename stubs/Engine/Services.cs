@@ -174,7 +174,6 @@ namespace UnityEngine {
 			public string userName => "";
 			public string id => "0";
 			public void Authenticate(Action<bool> callback) { Debug.Log("[social] sign-in failed: no platform"); callback?.Invoke(false); }
-			public void Authenticate(ILocalUser user, Action<bool> callback) => Authenticate(callback);
 			public void ReportScore(long score, string board, Action<bool> callback) { Debug.Log("[social] no platform: score not reported"); callback?.Invoke(false); }
 			public void ShowLeaderboardUI() => Debug.Log("[social] no platform: no leaderboard");
 		}
@@ -192,6 +191,5 @@ namespace UnityEngine.SocialPlatforms {
 		ILocalUser localUser { get; }
 		void ReportScore(long score, string board, Action<bool> callback);
 		void ShowLeaderboardUI();
-		void Authenticate(ILocalUser user, Action<bool> callback);
 	}
 }
