@@ -9,11 +9,8 @@ namespace UnityEngine {
 		public bool orthographic { get; set; } = true;
 		public float orthographicSize { get; set; } = 5f;
 		public float nearClipPlane { get; set; } = 0.3f;
-		public float farClipPlane { get; set; } = 1000f;
 		public Color backgroundColor { get; set; } = new Color(0.19f, 0.3f, 0.47f, 0f);
 		public float aspect => (float)Screen.width / Screen.height;
-		public int pixelWidth => Screen.width;
-		public int pixelHeight => Screen.height;
 		/// <summary>The enabled camera on the first active object tagged MainCamera.</summary>
 		public static Camera main => Engine.Live().Where(g => g.tag == "MainCamera" && g.activeInHierarchy)
 			.Select(g => g.GetComponent<Camera>()).FirstOrDefault(c => c != null && c.enabled);
@@ -59,7 +56,6 @@ namespace UnityEngine {
 
 	public class Collider : Component {
 		public bool enabled { get; set; } = true;
-		public bool isTrigger { get; set; }
 		public virtual Bounds bounds => new Bounds(transform.position, Vector3.zero);
 		/// <summary>Axis-aligned world bounds of a local box.</summary>
 		internal static Bounds World(Transform t, Vector3 center, Vector3 size) {
@@ -76,7 +72,6 @@ namespace UnityEngine {
 		public override Bounds bounds => World(transform, center, size);
 	}
 	public class Collider2D : Behaviour {
-		public bool isTrigger { get; set; }
 		public Vector2 offset { get; set; }
 		public virtual Bounds bounds => new Bounds(transform.position, Vector3.zero);
 	}
@@ -165,7 +160,6 @@ namespace UnityEngine {
 		readonly System.Collections.Generic.Dictionary<string, object> parameters = new System.Collections.Generic.Dictionary<string, object>();
 		public float speed { get; set; } = 1f;
 		public void SetBool(string name, bool value) => parameters[name] = value;
-		public bool GetBool(string name) => parameters.TryGetValue(name, out object v) && v is bool b && b;
 		public void SetTrigger(string name) => parameters[name] = true;
 	}
 }

@@ -46,9 +46,6 @@ namespace UnityEngine {
 			GameObject go = target as GameObject ?? (target as Component)?.gameObject;
 			if (go) go.transform.root.gameObject.kept = true;
 		}
-		public static T FindObjectOfType<T>() where T : Object => FindObjectsOfType<T>().FirstOrDefault();
-		public static T[] FindObjectsOfType<T>() where T : Object => Engine.objects.Where(g => g && g.activeInHierarchy)
-			.SelectMany(g => g.components).OfType<T>().Where(c => c).ToArray();
 	}
 
 	public class GameObject : Object {
@@ -218,15 +215,12 @@ namespace UnityEngine {
 		public Vector3 eulerAngles { get => rotation.eulerAngles; set => rotation = Quaternion.Euler(value); }
 		public Vector3 localEulerAngles { get => localRotation.eulerAngles; set => localRotation = Quaternion.Euler(value); }
 		public Vector3 lossyScale => parentValue == null ? localScale : Vector3.Scale(parentValue.lossyScale, localScale);
-		public Vector3 right => rotation * Vector3.right;
-		public Vector3 up => rotation * Vector3.up;
 		public Vector3 forward => rotation * Vector3.forward;
 
 		public Vector3 TransformPoint(Vector3 p) {
 			Vector3 v = localPosition + localRotation * Vector3.Scale(localScale, p);
 			return parentValue == null ? v : parentValue.TransformPoint(v);
 		}
-		public Vector3 TransformPoint(float x, float y, float z) => TransformPoint(new Vector3(x, y, z));
 		public Vector3 InverseTransformPoint(Vector3 p) {
 			if (parentValue != null) p = parentValue.InverseTransformPoint(p);
 			Vector3 v = Quaternion.Inverse(localRotation) * (p - localPosition);
@@ -236,7 +230,6 @@ namespace UnityEngine {
 			Quaternion q = Quaternion.Euler(euler);
 			if (space == Space.Self) localRotation = localRotation * q; else rotation = q * rotation;
 		}
-		public void Rotate(float x, float y, float z, Space space = Space.Self) => Rotate(new Vector3(x, y, z), space);
 		public void Rotate(Vector3 axis, float angle, Space space = Space.Self) {
 			Quaternion q = Quaternion.AngleAxis(angle, axis);
 			if (space == Space.Self) localRotation = localRotation * q; else rotation = q * rotation;
@@ -257,7 +250,6 @@ namespace UnityEngine {
 			var l = parentValue.children; l.Remove(this); l.Insert(Math.Clamp(i, 0, l.Count), this);
 		}
 		public void SetAsLastSibling() => SetSiblingIndex(int.MaxValue);
-		public void SetAsFirstSibling() => SetSiblingIndex(0);
 		public void DetachChildren() { foreach (Transform c in children.ToArray()) c.SetParent(null); }
 		public IEnumerator GetEnumerator() => children.ToList().GetEnumerator();
 
@@ -273,10 +265,7 @@ namespace UnityEngine {
 		public Vector2 sizeDelta = new Vector2(100, 100);
 		public Vector2 pivot = new Vector2(0.5f, 0.5f);
 		public Vector2 anchorMin = new Vector2(0.5f, 0.5f), anchorMax = new Vector2(0.5f, 0.5f);
-		public Vector2 offsetMin, offsetMax;
 		public Vector2 anchoredPosition { get => localPosition; set => localPosition = new Vector3(value.x, value.y, localPosition.z); }
 		public Rect rect => new Rect(-pivot.x * sizeDelta.x, -pivot.y * sizeDelta.y, sizeDelta.x, sizeDelta.y);
-		public enum Axis { Horizontal, Vertical }
-		public void SetSizeWithCurrentAnchors(Axis axis, float size) { if (axis == Axis.Horizontal) sizeDelta.x = size; else sizeDelta.y = size; }
 	}
 }

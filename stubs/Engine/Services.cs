@@ -103,7 +103,7 @@ namespace UnityEngine {
 
 	/// <summary>A real download (System.Net.Http; file:// read from disk), done when a coroutine waits on it or a result is read.</summary>
 	public class WWW : IDisposable {
-		static readonly System.Net.Http.HttpClient client = new System.Net.Http.HttpClient { Timeout = TimeSpan.FromSeconds(20) };
+		static readonly System.Net.Http.HttpClient client = new System.Net.Http.HttpClient { Timeout = TimeSpan.FromSeconds(5) };
 		byte[] data;
 		string err;
 		bool done;

@@ -4,7 +4,6 @@ using System.Collections.Generic;
 
 namespace UnityEngine.Events {
 	public delegate void UnityAction();
-	public delegate void UnityAction<T0>(T0 arg0);
 	internal interface IEventHolder { void CopyEvents(); }
 
 	/// <summary>Runtime listeners; an exception from one is logged and counted, the others still run.</summary>
@@ -26,11 +25,6 @@ namespace UnityEngine.Events {
 		public void RemoveListener(UnityAction call) => listeners.Remove(call);
 		public void Invoke() => Fire();
 	}
-	public class UnityEvent<T0> : UnityEventBase {
-		public void AddListener(UnityAction<T0> call) => listeners.Add(call);
-		public void RemoveListener(UnityAction<T0> call) => listeners.Remove(call);
-		public void Invoke(T0 arg0) => Fire(arg0);
-	}
 }
 
 namespace UnityEngine {
@@ -40,14 +34,7 @@ namespace UnityEngine {
 		public Camera worldCamera { get; set; }
 		public int sortingOrder { get; set; }
 		public string sortingLayerName { get; set; } = "Default";
-		public bool overrideSorting { get; set; }
 	}
-	public class CanvasGroup : Behaviour {
-		public float alpha { get; set; } = 1f;
-		public bool interactable { get; set; } = true;
-		public bool blocksRaycasts { get; set; } = true;
-	}
-	public enum TextAnchor { UpperLeft, UpperCenter, UpperRight, MiddleLeft, MiddleCenter, MiddleRight, LowerLeft, LowerCenter, LowerRight }
 }
 
 namespace UnityEngine.UI {
@@ -58,7 +45,6 @@ namespace UnityEngine.UI {
 		public virtual Color color { get; set; } = Color.white;
 		public bool raycastTarget { get; set; } = true;
 		public RectTransform rectTransform => transform as RectTransform;
-		public Canvas canvas => GetComponentInParent<Canvas>();
 		public virtual void SetNativeSize() { }
 	}
 	public class MaskableGraphic : Graphic { }
@@ -66,15 +52,12 @@ namespace UnityEngine.UI {
 	public class Text : MaskableGraphic {
 		public string text { get; set; } = "";
 		public int fontSize { get; set; } = 14;
-		public TextAnchor alignment { get; set; }
 	}
 
 	public class Image : MaskableGraphic {
 		public enum Type { Simple, Sliced, Tiled, Filled }
-		public enum FillMethod { Horizontal, Vertical, Radial90, Radial180, Radial360 }
 		public Sprite sprite { get; set; }
 		public Type type { get; set; }
-		public FillMethod fillMethod { get; set; }
 		public float fillAmount { get; set; } = 1f;
 		public bool preserveAspect { get; set; }
 		/// <summary>The RectTransform takes the sprite's pixel size.</summary>
