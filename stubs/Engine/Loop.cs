@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine: player loop (lifecycle by reflection, invokes, coroutines, destroys, scene loads), MonoBehaviour, Time, Input, Screen, SceneManager and the host's driver EngineHost.
+// Stand-in for the Unity engine: player loop, MonoBehaviour, coroutines, Time, Input, Screen, SceneManager and the host's driver EngineHost.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -15,7 +15,6 @@ namespace UnityEngine {
 		internal static readonly List<MonoBehaviour.InvokeEntry> invokes = new List<MonoBehaviour.InvokeEntry>();
 		internal static readonly List<Coroutine> coroutines = new List<Coroutine>();
 		internal static readonly Dictionary<string, Action> scenes = new Dictionary<string, Action>();
-		internal static readonly List<string> sceneOrder = new List<string>();
 		internal static readonly Dictionary<string, Func<GameObject>> prefabs = new Dictionary<string, Func<GameObject>>();
 		internal static readonly Dictionary<string, GameObject> templates = new Dictionary<string, GameObject>();
 		internal static readonly Dictionary<string, Object> resources = new Dictionary<string, Object>();
@@ -227,7 +226,7 @@ namespace UnityEngine {
 
 		internal static void LoadNow(string name) {
 			foreach (GameObject g in Live().Where(g => g.transform.parent == null && !g.kept)) DestroyNow(g);
-			if (!scenes.TryGetValue(name, out Action build)) { Debug.LogError("Scene '" + name + "' couldn't be loaded because it has not been registered."); return; }
+			if (!scenes.TryGetValue(name, out Action build)) { Debug.LogError("Scene '" + name + "' is not registered"); return; }
 			activeScene = name;
 			Time.timeSinceLevelLoad = 0;
 			building++;
@@ -238,7 +237,7 @@ namespace UnityEngine {
 
 	/// <summary>The host's driver of the engine stand-in.</summary>
 	public static class EngineHost {
-		/// <summary>Destroys every object (they read as false, no callbacks); keeps registered scenes, prefabs and resources; clears input, time, invokes, coroutines, log list and exception count; loads PlayerPrefs from that folder (created).</summary>
+		/// <summary>Drops every object (no callbacks) and all loop state; keeps the registry; PlayerPrefs from that folder.</summary>
 		public static void Reset(string persistentDataPath) {
 			foreach (GameObject g in Engine.objects) { g.destroyed = true; foreach (Component c in g.components) c.destroyed = true; }
 			foreach (GameObject g in Engine.templates.Values) g.destroyed = true;
@@ -251,11 +250,11 @@ namespace UnityEngine {
 			Application.persistentDataPathValue = persistentDataPath;
 			PlayerPrefs.Load();
 		}
-		public static void RegisterScene(string name, Action build) { if (!Engine.scenes.ContainsKey(name)) Engine.sceneOrder.Add(name); Engine.scenes[name] = build; }
+		public static void RegisterScene(string name, Action build) => Engine.scenes[name] = build;
 		/// <summary>Resources.Load&lt;GameObject&gt;(path) returns a template (built once, outside the scene); Instantiate of it calls build again, then Awake.</summary>
 		public static void RegisterPrefab(string path, Func<GameObject> build) { Engine.prefabs[path] = build; Engine.templates.Remove(path); }
 		public static void RegisterResource(string path, Object asset) => Engine.resources[path] = asset;
-		public static void ClearRegistry() { Engine.scenes.Clear(); Engine.sceneOrder.Clear(); Engine.prefabs.Clear(); Engine.templates.Clear(); Engine.resources.Clear(); }
+		public static void ClearRegistry() { Engine.scenes.Clear(); Engine.prefabs.Clear(); Engine.templates.Clear(); Engine.resources.Clear(); }
 		public static void Frame() => Engine.RunFrame();
 		public static void Run(float seconds) { int n = Math.Max(1, (int)Math.Round(seconds * 60f)); for (int i = 0; i < n && !QuitRequested; i++) Frame(); }
 		/// <summary>Input.touches for the next frame only.</summary>
@@ -291,14 +290,13 @@ namespace UnityEngine {
 		public Coroutine StartCoroutine(IEnumerator routine) {
 			var c = new Coroutine { owner = this };
 			if (routine == null) { c.done = true; return c; }
-			if (!gameObject.activeInHierarchy) { Debug.LogError("Coroutine couldn't be started because the the game object '" + name + "' is inactive!"); c.done = true; return c; }
+			if (!gameObject.activeInHierarchy) { Debug.LogError("Coroutine couldn't be started: " + name + " is inactive"); c.done = true; return c; }
 			c.stack.Push(routine);
 			Engine.coroutines.Add(c);
 			Engine.Step(c);
 			if (c.done) Engine.coroutines.Remove(c);
 			return c;
 		}
-		public Coroutine StartCoroutine(string methodName) => Engine.Callback(this, methodName) is IEnumerator e ? StartCoroutine(e) : null;
 		public void StopCoroutine(Coroutine routine) { if (routine != null) routine.done = true; }
 		public void StopCoroutine(IEnumerator routine) { foreach (Coroutine c in Engine.coroutines) if (c.owner == (object)this && c.stack.Contains(routine)) c.done = true; }
 		public void StopAllCoroutines() { foreach (Coroutine c in Engine.coroutines) if (c.owner == (object)this) c.done = true; }
@@ -335,7 +333,7 @@ namespace UnityEngine {
 		public TouchPhase phase { get; set; }
 		public int fingerId { get; set; }
 	}
-	public enum KeyCode { None = 0, Backspace = 8, Tab = 9, Return = 13, Escape = 27, Space = 32, Alpha0 = 48, Alpha1, Alpha2, Alpha3, A = 97, D = 100, S = 115, W = 119, UpArrow = 273, DownArrow, RightArrow, LeftArrow, Menu = 319, Mouse0 = 323 }
+	public enum KeyCode { None = 0, Backspace = 8, Return = 13, Escape = 27, Space = 32, Menu = 319 }
 
 	/// <summary>Input fed by the host for one frame.</summary>
 	public static class Input {
@@ -364,7 +362,6 @@ namespace UnityEngine.SceneManagement {
 	public static class SceneManager {
 		/// <summary>At the end of this frame: destroys the roots not kept by DontDestroyOnLoad, builds the registered scene.</summary>
 		public static void LoadScene(string sceneName) => Engine.pendingScene = sceneName;
-		public static void LoadScene(int index) => LoadScene(Engine.sceneOrder[index]);
 		public static Scene GetActiveScene() => new Scene { name = Engine.activeScene };
 	}
 }

@@ -97,7 +97,6 @@ namespace UnityEngine {
 		public static bool operator !=(Quaternion a, Quaternion b) => !(a == b);
 		public override bool Equals(object o) => o is Quaternion q && this == q;
 		public override int GetHashCode() => HashCode.Combine(x, y, z, w);
-		public override string ToString() => $"({x:F3}, {y:F3}, {z:F3}, {w:F3})";
 	}
 
 	public struct Color {
@@ -107,10 +106,6 @@ namespace UnityEngine {
 		public static Color black => new Color(0, 0, 0);
 		public static Color clear => new Color(0, 0, 0, 0);
 		public static Color red => new Color(1, 0, 0);
-		public static Color green => new Color(0, 1, 0);
-		public static Color blue => new Color(0, 0, 1);
-		public static Color yellow => new Color(1, 0.92f, 0.016f);
-		public static Color gray => new Color(0.5f, 0.5f, 0.5f);
 		public static Color Lerp(Color x, Color y, float t) { t = Mathf.Clamp01(t); return new Color(x.r + (y.r - x.r) * t, x.g + (y.g - x.g) * t, x.b + (y.b - x.b) * t, x.a + (y.a - x.a) * t); }
 		public static Color operator *(Color c, float d) => new Color(c.r * d, c.g * d, c.b * d, c.a * d);
 		public static bool operator ==(Color x, Color y) => x.r == y.r && x.g == y.g && x.b == y.b && x.a == y.a;
@@ -118,7 +113,6 @@ namespace UnityEngine {
 		public static implicit operator Color(Color32 c) => new Color(c.r / 255f, c.g / 255f, c.b / 255f, c.a / 255f);
 		public override bool Equals(object o) => o is Color c && this == c;
 		public override int GetHashCode() => HashCode.Combine(r, g, b, a);
-		public override string ToString() => $"RGBA({r:F3}, {g:F3}, {b:F3}, {a:F3})";
 	}
 
 	public struct Color32 {
@@ -126,7 +120,6 @@ namespace UnityEngine {
 		public Color32(byte r, byte g, byte b, byte a) { this.r = r; this.g = g; this.b = b; this.a = a; }
 		static byte B(float f) => (byte)Math.Round(Mathf.Clamp01(f) * 255f);
 		public static implicit operator Color32(Color c) => new Color32(B(c.r), B(c.g), B(c.b), B(c.a));
-		public override string ToString() => $"RGBA({r}, {g}, {b}, {a})";
 	}
 
 	public struct Rect {

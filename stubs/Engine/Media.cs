@@ -158,7 +158,6 @@ namespace UnityEngine {
 	/// <summary>Keeps the parameters it is given.</summary>
 	public class Animator : Behaviour {
 		readonly System.Collections.Generic.Dictionary<string, object> parameters = new System.Collections.Generic.Dictionary<string, object>();
-		public float speed { get; set; } = 1f;
 		public void SetBool(string name, bool value) => parameters[name] = value;
 		public void SetTrigger(string name) => parameters[name] = true;
 	}

@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine: Object, GameObject, Component, Behaviour, Transform, RectTransform (scene graph, instantiation, destroy).
+// Stand-in for the Unity engine: Object, GameObject, Component, Behaviour, Transform, RectTransform.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -95,7 +95,6 @@ namespace UnityEngine {
 
 		public T GetComponent<T>() => (T)(object)GetComponent(typeof(T));
 		public Component GetComponent(Type type) => components.FirstOrDefault(c => type.IsInstanceOfType(c) && c);
-		public Component GetComponent(string type) => components.FirstOrDefault(c => c.GetType().Name == type && c);
 		public T[] GetComponents<T>() => components.Where(c => c).OfType<T>().ToArray();
 		public Component[] GetComponents(Type type) => components.Where(c => c && type.IsInstanceOfType(c)).ToArray();
 		public T GetComponentInChildren<T>(bool includeInactive = false) => GetComponentsInChildren<T>(includeInactive).FirstOrDefault();
@@ -145,7 +144,6 @@ namespace UnityEngine {
 		public bool CompareTag(string t) => gameObjectValue.tag == t;
 		public T GetComponent<T>() => gameObjectValue.GetComponent<T>();
 		public Component GetComponent(Type type) => gameObjectValue.GetComponent(type);
-		public Component GetComponent(string type) => gameObjectValue.GetComponent(type);
 		public T[] GetComponents<T>() => gameObjectValue.GetComponents<T>();
 		public T GetComponentInChildren<T>(bool includeInactive = false) => gameObjectValue.GetComponentInChildren<T>(includeInactive);
 		public T[] GetComponentsInChildren<T>(bool includeInactive = false) => gameObjectValue.GetComponentsInChildren<T>(includeInactive);
@@ -250,7 +248,6 @@ namespace UnityEngine {
 			var l = parentValue.children; l.Remove(this); l.Insert(Math.Clamp(i, 0, l.Count), this);
 		}
 		public void SetAsLastSibling() => SetSiblingIndex(int.MaxValue);
-		public void DetachChildren() { foreach (Transform c in children.ToArray()) c.SetParent(null); }
 		public IEnumerator GetEnumerator() => children.ToList().GetEnumerator();
 
 		internal void Collect<T>(List<T> list, bool includeInactive) {
