@@ -7,7 +7,6 @@ using UnityEngine.UI;
 
 using Firebase.RemoteConfig;
 using Firebase.Analytics;
-using DG.Tweening;
 
 /// <summary>
 /// Popup telling the player how many hats were granted, read from the static numHatsRewarded set

@@ -6,7 +6,6 @@ using UnityEngine;
 using UnityEngine.UI;
 using Firebase.RemoteConfig;
 using Firebase.Analytics;
-using DG.Tweening;
 using UnityEngine.SceneManagement;
 
 /// <summary>
