@@ -413,7 +413,7 @@ public class GameController : MonoBehaviour
 		textBestScore.text = bestScore.ToString (VersionConfig.FORMAT_NUMBER);
 	}
 
-	public int GetBestScore()
+	public virtual int GetBestScore()
 	{
 		int bestScore;
 		if (gameMode == GameMode.Hard) {
@@ -459,7 +459,9 @@ public class GameController : MonoBehaviour
 			// Progress is cleared so a finished game is not resumed.
 			ProgressData.SaveGameProgress1010 (null);
 			string keyLeaderboard = "";
-			if (gameMode == GameMode.CanRotate) {
+			if (gameData.isHex) {
+				keyLeaderboard = GameControllerHex.SaveBestScore (gameData, pointsScored);
+			} else if (gameMode == GameMode.CanRotate) {
 				if (pointsScored > gameData.bestScoredRotate [bestScoreIndex]) {
 					gameData.bestScoredRotate [bestScoreIndex] = pointsScored;
 				}
