@@ -232,7 +232,7 @@ public class GlobalServices : MonoBehaviour {
 		if(gameMode==GameController.GameMode.Hard) {
 			return "hard";
 		}
-		if(gameMode==GameController.GameMode.Normal) {
+		if(gameMode==GameController.GameMode.CanRotate) {
 			return "rotate";
 		}
 		if(gameMode==GameController.GameMode.Bomb) {
