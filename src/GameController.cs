@@ -422,6 +422,8 @@ public class GameController : MonoBehaviour
 			bestScore = gameData.bestScoredRotate [bestScoreIndex];
 		} else if (gameMode == GameMode.Bomb) {
 			bestScore = gameData.bestScoredBomb [bestScoreIndex];
+		} else if (gameMode == GameMode.DoubleCross) {
+			bestScore = gameData.bestScoredDoubleCross;
 		} else {
 			bestScore = gameData.bestScored [bestScoreIndex];
 		}
