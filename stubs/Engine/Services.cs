@@ -103,7 +103,7 @@ namespace UnityEngine {
 
 	/// <summary>A real download (System.Net.Http; file:// read from disk), done when a coroutine waits on it or a result is read.</summary>
 	public class WWW : IDisposable {
-		static readonly System.Net.Http.HttpClient client = new System.Net.Http.HttpClient { Timeout = TimeSpan.FromSeconds(20) };
+		static readonly System.Net.Http.HttpClient client = new System.Net.Http.HttpClient { Timeout = TimeSpan.FromSeconds(5) };
 		byte[] data;
 		string err;
 		bool done;
@@ -174,7 +174,6 @@ namespace UnityEngine {
 			public string userName => "";
 			public string id => "0";
 			public void Authenticate(Action<bool> callback) { Debug.Log("[social] sign-in failed: no platform"); callback?.Invoke(false); }
-			public void Authenticate(ILocalUser user, Action<bool> callback) => Authenticate(callback);
 			public void ReportScore(long score, string board, Action<bool> callback) { Debug.Log("[social] no platform: score not reported"); callback?.Invoke(false); }
 			public void ShowLeaderboardUI() => Debug.Log("[social] no platform: no leaderboard");
 		}
@@ -192,6 +191,5 @@ namespace UnityEngine.SocialPlatforms {
 		ILocalUser localUser { get; }
 		void ReportScore(long score, string board, Action<bool> callback);
 		void ShowLeaderboardUI();
-		void Authenticate(ILocalUser user, Action<bool> callback);
 	}
 }
