@@ -109,27 +109,27 @@ public class Block : MonoBehaviour
 	}
 
 	/// <summary>
-	/// The shape as text lines of '#' and '.' (hex: one line per s, cells by q).
+	/// The shape as text lines of '#' and '.'; hex shapes are drawn two characters a cell, each
+	/// row shifted half a cell as on the board.
 	/// </summary>
 	public string Describe ()
 	{
 		int[] s = BlockRandomData.getSharedInstance ().shapes [shapeIndex];
-		int a0 = 0, a1 = 0, b1 = 0;
+		int w = Board.isHex ? 2 : 1, x0 = 99, x1 = -99, b1 = 0;
 		for (int k = 0; k < s.Length; k += 2) {
-			a0 = Mathf.Min (a0, s [k]);
-			a1 = Mathf.Max (a1, s [k]);
+			x0 = Mathf.Min (x0, w * s [k] + (w - 1) * s [k + 1]);
+			x1 = Mathf.Max (x1, w * s [k] + (w - 1) * s [k + 1]);
 			b1 = Mathf.Max (b1, s [k + 1]);
 		}
 		StringBuilder sb = new StringBuilder ();
 		for (int b = 0; b <= b1; b++) {
-			for (int a = a0; a <= a1; a++) {
-				bool on = false;
-				for (int k = 0; k < s.Length; k += 2) {
-					on |= s [k] == a && s [k + 1] == b;
+			char[] line = new string (Board.isHex ? ' ' : '.', x1 - x0 + 1).ToCharArray ();
+			for (int k = 0; k < s.Length; k += 2) {
+				if (s [k + 1] == b) {
+					line [w * s [k] + (w - 1) * b - x0] = '#';
 				}
-				sb.Append (on ? '#' : '.');
 			}
-			sb.Append ('\n');
+			sb.Append (line).Append ('\n');
 		}
 		return sb.ToString ();
 	}
