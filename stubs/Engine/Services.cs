@@ -10,9 +10,12 @@ namespace UnityEngine {
 
 	/// <summary>Lines go to EngineHost.Logged, and to the console when EngineHost.Echo.</summary>
 	public static class Debug {
+		/// <summary>Locked: the remote config's continuation may log from a pool thread.</summary>
 		internal static void Write(string line) {
-			Engine.logged.Add(line);
-			if (EngineHost.Echo) Console.Out.WriteLine(line);
+			lock (Engine.logged) {
+				Engine.logged.Add(line);
+				if (EngineHost.Echo) Console.Out.WriteLine(line);
+			}
 		}
 		public static void Log(object message) => Write(message?.ToString() ?? "Null");
 		public static void LogWarning(object message) => Write("Warning: " + message);
