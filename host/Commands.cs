@@ -39,7 +39,7 @@ namespace GameHost {
 		public static void Start() {
 			Finished = false;
 			Scenes.RegisterAll();
-			SceneManager.LoadScene(Scenes.First);
+			EngineHost.LoadScene(Scenes.First);
 			EngineHost.Run(Settle);
 		}
 
@@ -179,8 +179,10 @@ namespace GameHost {
 			}
 			GameController gc = Controller();
 			if (gc != null) {
-				s.AppendLine("Board:");
-				s.AppendLine(gc.board.GetComponent<Board>().Describe().TrimEnd());
+				string[] rows = gc.board.GetComponent<Board>().Describe().TrimEnd('\n').Split('\n');
+				s.AppendLine("Board (column across, row down):");
+				s.AppendLine("   " + string.Concat(Enumerable.Range(0, rows[0].Length).Select(i => (char)('0' + i % 10))));
+				for (int r = 0; r < rows.Length; r++) s.AppendLine(r.ToString().PadLeft(2) + " " + rows[r]);
 				GameObject[] blocks = gc.blockList.GetComponent<BlockList>().blocks;
 				for (int i = 0; i < blocks.Length; i++) {
 					if (!blocks[i]) { s.AppendLine("Slot " + i + ": empty"); continue; }

@@ -81,9 +81,7 @@ namespace GameHost {
 		}
 
 		static Sprite Spr(string name) {
-			Sprite s = Sprite.Create(new Texture2D(1, 1), new Rect(0, 0, 1, 1), new Vector2(0.5f, 0.5f));
-			s.name = name;
-			return s;
+			return Sprite.Create(name, 1, 1);
 		}
 
 		static GameObject Load(string path) {
@@ -174,9 +172,7 @@ namespace GameHost {
 		}
 
 		static AudioClip Clip(string name) {
-			AudioClip c = AudioClip.Create(name, 1, 1, 44100, false);
-			c.name = name;
-			return c;
+			return AudioClip.Create(name);
 		}
 
 		static void BuildMainMenu() {
