@@ -245,7 +245,7 @@ namespace GameHost {
 			gc.mainCanvas = ui.GetComponent<Canvas>();
 			gc.bombCanvas = CanvasRoot("CanvasBomb").GetComponent<Canvas>();
 			gc.scoreboard = Ui(ui, "Scoreboard");
-			gc.textPointsScored = Txt(Ui(gc.scoreboard, "PointsScored"), "TextPointsScored");
+			gc.textPointsScored = Txt(Ui(gc.scoreboard, "PointsScored"), "TextPointsScored", "0");
 			gc.textBestScore = Txt(Ui(gc.scoreboard, "BestScore"), "TextBestScore");
 			gc.textNumMagicHat = Txt(ui, "TextNumMagicHat");
 			gc.textPointsAdd = Txt(ui, "TextPointsAdd", "", false);

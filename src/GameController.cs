@@ -422,6 +422,9 @@ public class GameController : MonoBehaviour
 			bestScore = gameData.bestScoredRotate [bestScoreIndex];
 		} else if (gameMode == GameMode.Bomb) {
 			bestScore = gameData.bestScoredBomb [bestScoreIndex];
+		} else if (gameMode == GameMode.DoubleCross) {
+			// Double cross keeps one best score (its 7x7 board has no per-size slot).
+			bestScore = gameData.bestScoredDoubleCross;
 		} else {
 			bestScore = gameData.bestScored [bestScoreIndex];
 		}
