@@ -167,7 +167,7 @@ namespace GameHost {
 				if (go.transform.parent != null || Scenes.SceneRoots.Contains(go)) continue;
 				string p = go.name.Replace("(Clone)", "");
 				Transform img = FindDeep(go.transform, "MainImage");
-				if (img && img.GetComponent<Image>().sprite) p += " (MainImage: " + img.GetComponent<Image>().sprite.name + ")";
+				if (img && img.GetComponent<Image>().sprite && img.GetComponent<Image>().sprite.name != "MainImage") p += " (MainImage: " + img.GetComponent<Image>().sprite.name + ")";
 				popups.Add(p);
 			}
 			s.AppendLine("Popups: " + (popups.Count > 0 ? string.Join(", ", popups) : "none"));
@@ -186,7 +186,8 @@ namespace GameHost {
 				GameObject[] blocks = gc.blockList.GetComponent<BlockList>().blocks;
 				for (int i = 0; i < blocks.Length; i++) {
 					if (!blocks[i]) { s.AppendLine("Slot " + i + ": empty"); continue; }
-					s.AppendLine("Slot " + i + ":");
+					// A block that keeps a tween after the drop animations is the hint pulsing.
+					s.AppendLine("Slot " + i + (blocks[i].GetComponent<iTween>() ? " (pulsing):" : ":"));
 					foreach (string l in blocks[i].GetComponent<Block>().Describe().TrimEnd().Split('\n'))
 						s.AppendLine("  " + l.TrimEnd());
 				}

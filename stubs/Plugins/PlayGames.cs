@@ -84,6 +84,7 @@ namespace GooglePlayGames {
 		}
 
 		public ILocalUser localUser => user;
+		public void Authenticate(ILocalUser u, Action<bool> callback) => u.Authenticate(callback);
 
 		public ISavedGameClient SavedGame => new SavedGameClient(this);
 
