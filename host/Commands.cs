@@ -186,8 +186,9 @@ namespace GameHost {
 				GameObject[] blocks = gc.blockList.GetComponent<BlockList>().blocks;
 				for (int i = 0; i < blocks.Length; i++) {
 					if (!blocks[i]) { s.AppendLine("Slot " + i + ": empty"); continue; }
-					// A block that keeps a tween after the drop animations is the hint pulsing.
-					s.AppendLine("Slot " + i + (blocks[i].GetComponent<iTween>() ? " (pulsing):" : ":"));
+					// A block tweened in its slot is the hint pulsing.
+					bool hint = blocks[i].GetComponent<iTween>() && (blocks[i].transform.position - blocks[i].GetComponent<Block>().posInBlockList).magnitude < 0.01f;
+					s.AppendLine("Slot " + i + (hint ? " (pulsing):" : ":"));
 					foreach (string l in blocks[i].GetComponent<Block>().Describe().TrimEnd().Split('\n'))
 						s.AppendLine("  " + l.TrimEnd());
 				}
