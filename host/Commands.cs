@@ -177,6 +177,8 @@ namespace GameHost {
 				if (text.Length > 120) text = "..." + text.Substring(text.Length - 120);
 				s.AppendLine(t.gameObject.name + ": " + text);
 			}
+			foreach (RawImage r in Live<RawImage>())
+				if (r.texture) s.AppendLine(r.gameObject.name + ": image " + r.texture.width + "x" + r.texture.height);
 			GameController gc = Controller();
 			if (gc != null) {
 				string[] rows = gc.board.GetComponent<Board>().Describe().TrimEnd('\n').Split('\n');

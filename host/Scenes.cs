@@ -162,6 +162,7 @@ namespace GameHost {
 				}
 			}
 			a.audioBirdSing.clip = a.musicBackground;
+			a.audioSource.clip = a.buttonClicked;
 
 			Obj(null, "ThemeModeController").AddComponent<ThemeModeController>();
 			Obj(null, "FirebaseRemoteConfig").AddComponent<FirebaseRemoteConfig>();
@@ -199,6 +200,7 @@ namespace GameHost {
 			dm.button = m.buttonDailyMode = daily;
 			dm.textDailyCountDown = Txt(daily.gameObject, "TextDailyCountDown", "", false);
 			dm.halo = Obj(daily.gameObject, "Halo");
+			dm.halo.AddComponent<RotateAroundForever>();
 			dm.spriteLocked = Spr("DailyModeLocked");
 
 			Button gift = Btn(root, "ReceiveGift", null);
@@ -206,6 +208,7 @@ namespace GameHost {
 			gift.onClick.AddListener(() => bg.ReceiveGift());
 			bg.button = gift;
 			bg.imageGift = Img(gift.gameObject, "ImageGift");
+			bg.imageGift.gameObject.AddComponent<ScaleForever>();
 			bg.textCountdown = Txt(gift.gameObject, "TextGiftCountdown", "", false);
 
 			GameObject more = Ui(root, "MoreGamesContainer");
@@ -219,6 +222,14 @@ namespace GameHost {
 				img.AddComponent<RawImage>();
 				bm.wwwImage = img.AddComponent<WWWImage>();
 			}
+			Img(root, "Logo").gameObject.AddComponent<AutoNativeSize>();
+			GameObject stars = Ui(root, "Stars");
+			stars.AddComponent<AutoNativeSizeChilds>();
+			for (int i = 0; i < 3; i++) Img(stars, "Star" + i);
+			// Every menu button clicks through the effects source (its clip is buttonClicked).
+			ButtonAudioSource click = root.AddComponent<ButtonAudioSource>();
+			click.audioSource = AudioManager.AudioSource();
+			foreach (Button b in root.GetComponentsInChildren<Button>(true)) b.onClick.AddListener(() => click.PlayButtonClicked());
 		}
 
 		static void BuildGame(bool hex) {
