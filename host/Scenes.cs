@@ -137,12 +137,14 @@ namespace GameHost {
 		static void BuildFirst() {
 			Camera(true);
 			GameObject gs = Obj(null, "GlobalServices");
+			// The ads script starts first, so it hears GlobalServices' first update notification.
+			GoogleMobileAdsDemoScript admob = gs.AddComponent<GoogleMobileAdsDemoScript>();
 			GlobalServices g = gs.AddComponent<GlobalServices>();
+			g.admob = admob;
 			g.canvasLeaves = Obj(null, "CanvasLeaves");
 			g.canvasExitGamePrefab = Load("Prefab/CanvasExitGame");
 			g.canvasTutorialPrefab = Load("Prefab/CanvasTutorial");
 			g.inAppPurchaser = gs.AddComponent<Purchaser>();
-			g.admob = gs.AddComponent<GoogleMobileAdsDemoScript>();
 			Obj(null, "StoreEvents");
 			Obj(null, "GAv3");
 
