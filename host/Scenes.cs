@@ -14,8 +14,6 @@ namespace GameHost {
 		public const string First = "LoadScene";
 		/// <summary>Root objects built by the scene builders (not popups).</summary>
 		public static readonly HashSet<GameObject> SceneRoots = new HashSet<GameObject>();
-		/// <summary>Where the magic hat stands in a game scene (world units).</summary>
-		public static Vector3 HatPosition = new Vector3(-2f, 4f, 0f);
 
 		/// <summary>Registers every scene, prefab and resource with the engine stand-in.</summary>
 		public static void RegisterAll() {
@@ -56,9 +54,7 @@ namespace GameHost {
 			return go;
 		}
 
-		static T Add<T>(GameObject parent, string name, bool active = true) where T : Component {
-			return Ui(parent, name, active).AddComponent<T>();
-		}
+		static T Add<T>(GameObject parent, string name, bool active = true) where T : Component => Ui(parent, name, active).AddComponent<T>();
 
 		static Text Txt(GameObject parent, string name, string text = "", bool active = true) {
 			Text t = Add<Text>(parent, name, active);
@@ -80,13 +76,9 @@ namespace GameHost {
 			return b;
 		}
 
-		static Sprite Spr(string name) {
-			return Sprite.Create(name, 1, 1);
-		}
+		static Sprite Spr(string name) => Sprite.Create(name, 1, 1);
 
-		static GameObject Load(string path) {
-			return Resources.Load<GameObject>(path);
-		}
+		static GameObject Load(string path) => Resources.Load<GameObject>(path);
 
 		/// <summary>A root canvas (a popup when a prefab makes it).</summary>
 		static GameObject CanvasRoot(string name) {
@@ -174,9 +166,7 @@ namespace GameHost {
 			Btn(dbg, "CloseCanvas", d.CloseCanvas);
 		}
 
-		static AudioClip Clip(string name) {
-			return AudioClip.Create(name);
-		}
+		static AudioClip Clip(string name) => AudioClip.Create(name);
 
 		static void BuildMainMenu() {
 			Camera(false);
@@ -245,7 +235,7 @@ namespace GameHost {
 			BlockList bl = gc.blockList.AddComponent<BlockList>();
 
 			gc.magicHat = Obj(null, "MagicHat");
-			gc.magicHat.transform.position = HatPosition;
+			gc.magicHat.transform.position = new Vector3(-2f, 4f, 0f);
 			gc.magicHat.AddComponent<SpriteRenderer>();
 			gc.hatBounds = Obj(gc.magicHat, "HatBounds");
 			gc.hatBounds.AddComponent<BoxCollider2D>().size = new Vector2(1.6f, 1.6f);
@@ -280,16 +270,14 @@ namespace GameHost {
 		#endregion
 
 		#region prefabs
-		static void Prefab(string name, Func<GameObject> build) {
-			EngineHost.RegisterPrefab("Prefab/" + name, build);
-		}
+		static void Prefab(string name, Func<GameObject> build) => EngineHost.RegisterPrefab("Prefab/" + name, build);
 
 		static void RegisterPrefabs() {
 			Prefab("CanvasSignIn", () => Slide("CanvasSignIn", "Signing in..."));
 			Prefab("CanvasTutorial", () => Message("CanvasTutorial", "How to play this mode"));
-			Prefab("CanvasTutorialDoubleCross", () => Message("CanvasTutorialDoubleCross", "Fill rows and columns; each colour group of 10 tiles gains dots"));
+			Prefab("CanvasTutorialDoubleCross", () => Message("CanvasTutorialDoubleCross", "Each colour group gains a dot per 10 tiles"));
 			Prefab("CanvasDidRemoveAds", () => Message("CanvasDidRemoveAds", "Ads are removed"));
-			Prefab("MessageDailyModeLocked", () => Slide("MessageDailyModeLocked", "Score 1100 points to unlock the daily mode"));
+			Prefab("MessageDailyModeLocked", () => Slide("MessageDailyModeLocked", "Score 1100 points to unlock"));
 			Prefab("MessageDailyModeUnlocked", () => Slide("MessageDailyModeUnlocked", "Daily mode unlocked!"));
 			Prefab("MessageDailyModeRule", () => Slide("MessageDailyModeRule", "Clear all the ice in 90 seconds"));
 			Prefab("MessageDailyModeBegin", () => Slide("MessageDailyModeBegin", "Begin!"));
@@ -383,7 +371,7 @@ namespace GameHost {
 			});
 			Prefab("CanvasGameOverDailyModeIntro", () => {
 				CanvasGameOverDailyModeIntro c = Popup<CanvasGameOverDailyModeIntro>("CanvasGameOverDailyModeIntro", out GameObject main);
-				Txt(main, "TextDailyModeIntro", "Daily mode: clear all the ice in 90 seconds");
+				Txt(main, "TextDailyModeIntro", "Clear all the ice in 90 seconds");
 				Btn(main, "ButtonOK", c.ButtonOK);
 				Btn(main, "HidePanelMain", c.HidePanelMain);
 				return c.gameObject;
@@ -428,8 +416,8 @@ namespace GameHost {
 			Prefab("CanvasMagicHatTutorial", () => {
 				CanvasMagicHatTutorial c = Popup<CanvasMagicHatTutorial>("CanvasMagicHatTutorial", out GameObject main);
 				c.textPage = Txt(main, "TextPage", "1/2");
-				c.textContent1 = Txt(main, "TextContent1", "Drop a block into the magic hat to change it into one cell");
-				c.textContent2 = Txt(main, "TextContent2", "You earn a magic hat every 1000 points", false);
+				c.textContent1 = Txt(main, "TextContent1", "Drop a block into the hat: it becomes one cell");
+				c.textContent2 = Txt(main, "TextContent2", "A hat every 1000 points", false);
 				c.textNumHat = Txt(main, "TextNumHatTutorial");
 				Btn(main, "ButtonNextPage", c.ButtonNextPage);
 				return c.gameObject;
@@ -465,10 +453,7 @@ namespace GameHost {
 			T c = Popup<T>(name, out GameObject main);
 			c.mainImage = Img(main, "MainImage");
 			c.spriteBombExploded = Spr("GameOverBombExploded");
-			c.spriteBombExplodedMsg = Spr("BombExplodedMessage");
 			c.panelMessage = Ui(main, "PanelMessage");
-			c.panelLeftHand = Ui(main, "PanelLeftHand");
-			c.panelRightHand = Ui(main, "PanelRightHand");
 			if (typeof(T) == typeof(CanvasGameOver)) {
 				c.textMessage = Txt(main, "TextGameOver", "GAME OVER");
 				c.textFinalPoints = Txt(main, "TextFinalPoints");
