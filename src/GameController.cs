@@ -423,7 +423,6 @@ public class GameController : MonoBehaviour
 		} else if (gameMode == GameMode.Bomb) {
 			bestScore = gameData.bestScoredBomb [bestScoreIndex];
 		} else if (gameMode == GameMode.DoubleCross) {
-			// Double cross keeps one best score (its 7x7 board has no per-size slot).
 			bestScore = gameData.bestScoredDoubleCross;
 		} else {
 			bestScore = gameData.bestScored [bestScoreIndex];
