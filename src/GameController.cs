@@ -80,6 +80,7 @@ public class GameController : MonoBehaviour
 	private int lastPointsScored;
 	private float pointsAnimDuration;
 	private int currentNumHatAdded;
+	private int numHatAdding;
 
 	public GameObject gameObjectToDrag;
 	private bool draggingMode;
@@ -925,6 +926,7 @@ public class GameController : MonoBehaviour
 		panelNumHatAdd.transform.localScale = Vector3.one;
 		MagicHatAdd panelNumHatAddMono = panelNumHatAdd.GetComponent<MagicHatAdd> ();
 		panelNumHatAddMono.textNumHat.text = "+" + numHat;
+		numHatAdding = numHat;
 		// Rounds down to the last thousand. For example, 2350 shows "Reached 2000".
 		panelNumHatAddMono.textMessage.text = "Reached " + ((pointsScored / 1000) * 1000);
 		Vector3 pos = Vector3.zero;
@@ -941,7 +943,7 @@ public class GameController : MonoBehaviour
 		AudioManager.PlaySound (AudioManager.Instance().newMagicHat);
 		iTween.ScaleFrom (textNumMagicHat.gameObject, iTween.Hash ("scale", new Vector3 (1.5f, 1.5f, 1.5f), "delay", 0, "time", 1.5f, "easeType", iTween.EaseType.easeOutElastic));
 		Destroy (panelNumHatAdd);
-		gameData.numMagicHat++;
+		gameData.numMagicHat += numHatAdding;
 		UpdateNumMagicHatText ();
 		particleMagicHatApply.GetComponent<ParticleSystem> ().Play ();
 		isRunningAddMagicHatEffect = false;
