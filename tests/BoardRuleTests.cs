@@ -1,0 +1,98 @@
+using System;
+using System.Linq;
+using Puzzle.Spawn;
+using UnityEngine;
+using Xunit;
+
+/// <summary>Board rules on crafted boards the host resumes: fitting, clearing, score, bombs, hats.</summary>
+public class BoardRuleTests {
+	/// <summary>
+	/// A started data folder whose saved game for that mode and board (size, or 0 for hex) is the
+	/// rows ('.' empty, '#' tile, '*' ice, a digit: bomb count), the slots' shapes and the score.
+	/// </summary>
+	internal static string Resume(GameController.GameMode mode, int size, int points, int[] slots, params string[] rows) {
+		string data = Play.NewData();
+		EngineHost.Reset(data);
+		GameData.CreateNewGameData();
+		GameData.GetSharedGamedata().isHex = size == 0;
+		GameController.gameMode = mode;
+		Board.matrixWidth = Board.matrixHeight = size;
+		int n = size == 0 ? 2 * Board.N + 1 : size;
+		TileData[,] m = new TileData[n, n];
+		for (int r = 0; r < n; r++) {
+			for (int c = 0; c < n; c++) {
+				char ch = r < rows.Length && c < rows[r].Length ? rows[r][c] : '.';
+				m[r, c] = new TileData { shapeIndex = ch == '#' || char.IsDigit(ch) ? 0 : -1, isIce = ch == '*', bombCount = char.IsDigit(ch) ? ch - '0' : 0 };
+			}
+		}
+		ProgressData.SaveGameProgress1010(new GameProgress1010 { matrix = m, blockList = slots, pointsScored = points });
+		GameData.CreateNewGameData();
+		GameController.gameMode = GameController.GameMode.Classic;
+		Board.matrixWidth = Board.matrixHeight = VersionConfig.DELTA_SIZE;
+		return data;
+	}
+
+	/// <summary>The last shown board, rows joined by '|'.</summary>
+	internal static string Grid(string output) {
+		string[] lines = output.Split('\n');
+		int from = Array.FindLastIndex(lines, l => l.StartsWith("Board")) + 2;
+		return string.Join("|", lines.Skip(from).TakeWhile(l => !l.StartsWith("Slot")).Select(l => l.Substring(3).TrimEnd()));
+	}
+
+	static string Empty(int n, int width) {
+		return string.Join("|", Enumerable.Repeat(new string('.', width), n));
+	}
+
+	[Fact]
+	public void BlockFitsOnlyOnEmptyCellsAndRowAndColumnClearTogether() {
+		string data = Resume(GameController.GameMode.Classic, 9, 0, new[] { 1, 0, 0 },
+			"#...#....", "....#....", "....#....", "....#....", "####.####", "....#....", "....#....", "....#....", "....#....");
+		string output = Play.Host(data, "click ButtonPlayNow\ndrag 0 3 4\ndrag 0 8 0\ndrag 1 4 4\nshow");
+		Assert.Equal(2, output.Split("drag: the block went back to its slot").Length - 1);
+		Assert.Equal("#........|" + Empty(8, 9), Grid(output));
+		// 1 cell + 10 x (1 + 2) for two lines.
+		Assert.Equal("TextPointsScored: 31", Play.Line(output, "TextPointsScored:"));
+	}
+
+	[Fact]
+	public void HexSingleCellClearsALineOfEachAxis() {
+		string data = Resume(GameController.GameMode.Classic, 0, 0, new[] { 19, 19, 19 },
+			"#.#.#", ".#..#.", "..#.#..", "...##...", "####.####", "...##...", "..#.#..", ".#..#.", "#...#");
+		string output = Play.Host(data, "click ButtonPlayHex\nclick ButtonClassic\ndrag 0 4 4\nshow");
+		Assert.Equal("..#..|......|.......|........|.........|........|.......|......|.....", Grid(output));
+		// 1 cell + 10 x (1 + 2 + 3) for three lines.
+		Assert.Equal("TextPointsScored: 61", Play.Line(output, "TextPointsScored:"));
+	}
+
+	[Fact]
+	public void ClearedBombIsGoneOthersCountDownAndExplodeAtZero() {
+		string data = Resume(GameController.GameMode.Bomb, 9, 0, new[] { 0, 0, 0 },
+			"1#######.", "", "", "", "", ".....2...");
+		string output = Play.Host(data, "click ButtonPlay1010WithSize 9\nclick ButtonBombMode\ndrag 0 8 0\nshow\ndrag 1 8 8\nwait 3\nshow");
+		string first = output.Substring(0, output.IndexOf("> drag 1"));
+		Assert.Equal(Empty(5, 9) + "|.....1...|" + Empty(3, 9), Grid(first));
+		Assert.DoesNotContain("bombExploded", first);
+		Assert.Contains("[sound] bombExploded", output);
+		Assert.Equal("Popups: CanvasGameOver (MainImage: GameOverBombExploded)", Play.Line(output, "Popups:"));
+	}
+
+	[Fact]
+	public void AllClearBonusAndHatsPerThousandCountTheResumedScore() {
+		string data = Resume(GameController.GameMode.Classic, 9, 1990, new[] { 0, 0, 0 }, "########.");
+		string output = Play.Host(data, "click ButtonPlayNow\ndrag 0 8 0\nwait 6\nshow");
+		// 1990 + 1 + 10 + 1000: hats for 3000 against 1 already granted for 1990.
+		Assert.Equal("TextPointsScored: 3001", Play.Line(output, "TextPointsScored:"));
+		Assert.Equal("TextNumMagicHat: 5", Play.Line(output, "TextNumMagicHat:"));
+		data = Resume(GameController.GameMode.DoubleCross, 7, 0, new[] { 0, 0, 0 }, "######.");
+		output = Play.Host(data, "click ButtonPlayDoubleCross\ndrag 0 6 0\nwait 6\nshow");
+		Assert.Equal("TextPointsScored: 11", Play.Line(output, "TextPointsScored:"));
+	}
+
+	[Fact]
+	public void SavedGameResumesOnlyInItsModeAndSize() {
+		string data = Resume(GameController.GameMode.Bomb, 10, 0, new[] { 0, 0, 0 }, "##3");
+		string output = Play.Host(data, "click ButtonPlayNow\nshow\nclick PauseGame\nclick BackToHome\nclick ButtonPlay1010WithSize 10\nclick ButtonBombMode\nshow");
+		Assert.Equal(Empty(9, 9), Grid(output.Substring(0, output.IndexOf("> click PauseGame"))));
+		Assert.Equal("##3.......|" + Empty(9, 10), Grid(output));
+	}
+}
