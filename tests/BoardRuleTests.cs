@@ -89,10 +89,18 @@ public class BoardRuleTests {
 	}
 
 	[Fact]
-	public void SavedGameResumesOnlyInItsModeAndSize() {
-		string data = Resume(GameController.GameMode.Bomb, 10, 0, new[] { 0, 0, 0 }, "##3");
-		string output = Play.Host(data, "click ButtonPlayNow\nshow\nclick PauseGame\nclick BackToHome\nclick ButtonPlay1010WithSize 10\nclick ButtonBombMode\nshow");
-		Assert.Equal(Empty(9, 9), Grid(output.Substring(0, output.IndexOf("> click PauseGame"))));
+	public void SavedGameResumesOnlyInItsModeAndSizeAndDailyIsNotKept() {
+		string data = Resume(GameController.GameMode.Bomb, 10, 500, new[] { 0, 0, 0 }, "##3");
+		string home = "\nclick PauseGame\nclick BackToHome\nclick ButtonPlay1010WithSize ";
+		string output = Play.Host(data, "click ButtonPlay1010WithSize 9\nclick ButtonBombMode\nshow"
+			+ home + "10\nclick ButtonClassic\nshow" + home + "10\nclick ButtonBombMode\nshow");
+		string[] points = output.Split('\n').Where(l => l.StartsWith("TextPointsScored:")).ToArray();
+		Assert.Equal("TextPointsScored: 0,TextPointsScored: 0,TextPointsScored: 500", string.Join(",", points));
 		Assert.Equal("##3.......|" + Empty(9, 10), Grid(output));
+		EngineHost.Reset(data);
+		GameController.gameMode = GameController.GameMode.DailyMode;
+		ProgressData.SaveGameProgress1010(new GameProgress1010());
+		Assert.Null(ProgressData.GetGameProgress1010());
+		GameController.gameMode = GameController.GameMode.Classic;
 	}
 }
