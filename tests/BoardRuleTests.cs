@@ -1,16 +1,17 @@
 using System;
+using System.IO;
 using System.Linq;
 using Puzzle.Spawn;
 using UnityEngine;
 using Xunit;
 
-/// <summary>Board rules on crafted boards the host resumes: fitting, clearing, score, bombs, hats.</summary>
+/// <summary>Board rules, mostly on crafted boards the host resumes: fit, clears, score, bombs, hats, ice.</summary>
 public class BoardRuleTests {
 	/// <summary>
 	/// A started data folder whose saved game for that mode and board (size, or 0 for hex) is the
 	/// rows ('.' empty, '#' tile, '*' ice, a digit: bomb count), the slots' shapes and the score.
 	/// </summary>
-	internal static string Resume(GameController.GameMode mode, int size, int points, int[] slots, params string[] rows) {
+	static string Resume(GameController.GameMode mode, int size, int points, int[] slots, params string[] rows) {
 		string data = Play.NewData();
 		EngineHost.Reset(data);
 		GameData.CreateNewGameData();
@@ -33,7 +34,7 @@ public class BoardRuleTests {
 	}
 
 	/// <summary>The last shown board, rows joined by '|'.</summary>
-	internal static string Grid(string output) {
+	static string Grid(string output) {
 		string[] lines = output.Split('\n');
 		int from = Array.FindLastIndex(lines, l => l.StartsWith("Board")) + 2;
 		return string.Join("|", lines.Skip(from).TakeWhile(l => !l.StartsWith("Slot")).Select(l => l.Substring(3).TrimEnd()));
@@ -102,5 +103,19 @@ public class BoardRuleTests {
 		ProgressData.SaveGameProgress1010(new GameProgress1010());
 		Assert.Null(ProgressData.GetGameProgress1010());
 		GameController.gameMode = GameController.GameMode.Classic;
+	}
+
+	/// <summary>Daily round (seed 7): ice stays until its line clears; the last ice cleared wins.</summary>
+	[Fact]
+	public void IceBreaksOnlyWithItsLineAndNoIceLeftWinsTheDailyRound() {
+		string data = Play.NewData();
+		File.AppendAllText(Path.Combine(data, "playerprefs.txt"), "i daily_mode_unlocked 1\n");
+		string output = Play.Host(data, "click ButtonDailyMode\nclick ButtonOK\nwait 3.5\nshow\ndrag 0 1 1\ndrag 1 2 7\ndrag 2 3 6\ndrag 0 5 0\nshow\n"
+			+ "drag 1 3 4\ndrag 2 3 5\ndrag 2 4 1\ndrag 1 0 7\ndrag 0 6 8\ndrag 1 3 6\ndrag 0 3 1\ndrag 2 8 7\ndrag 0 5 6\ndrag 2 4 5\ndrag 1 1 0\n"
+			+ "drag 2 1 1\ndrag 0 6 6\ndrag 1 5 3\ndrag 2 3 2\ndrag 0 0 2\ndrag 1 6 0\ndrag 0 1 5\ndrag 1 0 5\nwait 6\nshow", "GAME_DAILY_MODE=1");
+		string[] shows = output.Split("> show");
+		Assert.Equal(new[] { 13, 13, 0 }, shows.Skip(1).Select(s => Grid(s).Count(c => c == '*')));
+		Assert.Contains("[sound] iceBroken", output);
+		Assert.Equal("Popups: MessageDailyModeAllCleared, CanvasGameOverDailyModeWon", Play.Line(output, "Popups:"));
 	}
 }
