@@ -52,7 +52,7 @@ public class ProgressData
 	public static GameProgress1010 GetGameProgress1010() {
 		string key = CurrentKey ();
 		foreach (Entry entry in GetSharedProgressData ().entries) {
-			if (entry.key == key) {
+			if (key != null && entry.key == key) {
 				return entry.progress;
 			}
 		}

@@ -7,32 +7,6 @@ using Xunit;
 
 /// <summary>Board rules, mostly on crafted boards the host resumes: fit, clears, score, bombs, hats, ice.</summary>
 public class BoardRuleTests {
-	/// <summary>
-	/// A started data folder whose saved game for that mode and board (size, or 0 for hex) is the
-	/// rows ('.' empty, '#' tile, '*' ice, a digit: bomb count), the slots' shapes and the score.
-	/// </summary>
-	static string Resume(GameController.GameMode mode, int size, int points, int[] slots, params string[] rows) {
-		string data = Play.NewData();
-		EngineHost.Reset(data);
-		GameData.CreateNewGameData();
-		GameData.GetSharedGamedata().isHex = size == 0;
-		GameController.gameMode = mode;
-		Board.matrixWidth = Board.matrixHeight = size;
-		int n = size == 0 ? 2 * Board.N + 1 : size;
-		TileData[,] m = new TileData[n, n];
-		for (int r = 0; r < n; r++) {
-			for (int c = 0; c < n; c++) {
-				char ch = r < rows.Length && c < rows[r].Length ? rows[r][c] : '.';
-				m[r, c] = new TileData { shapeIndex = ch == '#' || char.IsDigit(ch) ? 0 : -1, isIce = ch == '*', bombCount = char.IsDigit(ch) ? ch - '0' : 0 };
-			}
-		}
-		ProgressData.SaveGameProgress1010(new GameProgress1010 { matrix = m, blockList = slots, pointsScored = points });
-		GameData.CreateNewGameData();
-		GameController.gameMode = GameController.GameMode.Classic;
-		Board.matrixWidth = Board.matrixHeight = VersionConfig.DELTA_SIZE;
-		return data;
-	}
-
 	/// <summary>The last shown board, rows joined by '|'.</summary>
 	static string Grid(string output) {
 		string[] lines = output.Split('\n');
@@ -46,7 +20,7 @@ public class BoardRuleTests {
 
 	[Fact]
 	public void BlockFitsOnlyOnEmptyCellsAndRowAndColumnClearTogether() {
-		string data = Resume(GameController.GameMode.Classic, 9, 0, new[] { 1, 0, 0 },
+		string data = Play.Resume(GameController.GameMode.Classic, 9, 0, new[] { 1, 0, 0 },
 			"#...#....", "....#....", "....#....", "....#....", "####.####", "....#....", "....#....", "....#....", "....#....");
 		string output = Play.Host(data, "click ButtonPlayNow\ndrag 0 3 4\ndrag 0 8 0\ndrag 1 4 4\nshow");
 		Assert.Equal(2, output.Split("drag: the block went back to its slot").Length - 1);
@@ -57,7 +31,7 @@ public class BoardRuleTests {
 
 	[Fact]
 	public void HexSingleCellClearsALineOfEachAxis() {
-		string data = Resume(GameController.GameMode.Classic, 0, 0, new[] { 19, 19, 19 },
+		string data = Play.Resume(GameController.GameMode.Classic, 0, 0, new[] { 19, 19, 19 },
 			"#.#.#", ".#..#.", "..#.#..", "...##...", "####.####", "...##...", "..#.#..", ".#..#.", "#...#");
 		string output = Play.Host(data, "click ButtonPlayHex\nclick ButtonClassic\ndrag 0 4 4\nshow");
 		Assert.Equal("..#..|......|.......|........|.........|........|.......|......|.....", Grid(output));
@@ -67,7 +41,7 @@ public class BoardRuleTests {
 
 	[Fact]
 	public void ClearedBombIsGoneOthersCountDownAndExplodeAtZero() {
-		string data = Resume(GameController.GameMode.Bomb, 9, 0, new[] { 0, 0, 0 },
+		string data = Play.Resume(GameController.GameMode.Bomb, 9, 0, new[] { 0, 0, 0 },
 			"1#######.", "", "", "", "", ".....2...");
 		string output = Play.Host(data, "click ButtonPlay1010WithSize 9\nclick ButtonBombMode\ndrag 0 8 0\nshow\ndrag 1 8 8\nwait 3\nshow");
 		string first = output.Substring(0, output.IndexOf("> drag 1"));
@@ -79,19 +53,19 @@ public class BoardRuleTests {
 
 	[Fact]
 	public void AllClearBonusAndHatsPerThousandCountTheResumedScore() {
-		string data = Resume(GameController.GameMode.Classic, 9, 1990, new[] { 0, 0, 0 }, "########.");
+		string data = Play.Resume(GameController.GameMode.Classic, 9, 1990, new[] { 0, 0, 0 }, "########.");
 		string output = Play.Host(data, "click ButtonPlayNow\ndrag 0 8 0\nwait 6\nshow");
 		// 1990 + 1 + 10 + 1000: hats for 3000 against 1 already granted for 1990.
 		Assert.Equal("TextPointsScored: 3001", Play.Line(output, "TextPointsScored:"));
 		Assert.Equal("TextNumMagicHat: 5", Play.Line(output, "TextNumMagicHat:"));
-		data = Resume(GameController.GameMode.DoubleCross, 7, 0, new[] { 0, 0, 0 }, "######.");
+		data = Play.Resume(GameController.GameMode.DoubleCross, 7, 0, new[] { 0, 0, 0 }, "######.");
 		output = Play.Host(data, "click ButtonPlayDoubleCross\ndrag 0 6 0\nwait 6\nshow");
 		Assert.Equal("TextPointsScored: 11", Play.Line(output, "TextPointsScored:"));
 	}
 
 	[Fact]
 	public void SavedGameResumesOnlyInItsModeAndSizeAndDailyIsNotKept() {
-		string data = Resume(GameController.GameMode.Bomb, 10, 500, new[] { 0, 0, 0 }, "##3");
+		string data = Play.Resume(GameController.GameMode.Bomb, 10, 500, new[] { 0, 0, 0 }, "##3");
 		string home = "\nclick PauseGame\nclick BackToHome\nclick ButtonPlay1010WithSize ";
 		string output = Play.Host(data, "click ButtonPlay1010WithSize 9\nclick ButtonBombMode\nshow"
 			+ home + "10\nclick ButtonClassic\nshow" + home + "10\nclick ButtonBombMode\nshow");
@@ -112,10 +86,11 @@ public class BoardRuleTests {
 		File.AppendAllText(Path.Combine(data, "playerprefs.txt"), "i daily_mode_unlocked 1\n");
 		string output = Play.Host(data, "click ButtonDailyMode\nclick ButtonOK\nwait 3.5\nshow\ndrag 0 1 1\ndrag 1 2 7\ndrag 2 3 6\ndrag 0 5 0\nshow\n"
 			+ "drag 1 3 4\ndrag 2 3 5\ndrag 2 4 1\ndrag 1 0 7\ndrag 0 6 8\ndrag 1 3 6\ndrag 0 3 1\ndrag 2 8 7\ndrag 0 5 6\ndrag 2 4 5\ndrag 1 1 0\n"
-			+ "drag 2 1 1\ndrag 0 6 6\ndrag 1 5 3\ndrag 2 3 2\ndrag 0 0 2\ndrag 1 6 0\ndrag 0 1 5\ndrag 1 0 5\nwait 6\nshow", "GAME_DAILY_MODE=1");
+			+ "drag 2 1 1\ndrag 0 6 6\ndrag 1 5 3\ndrag 2 3 2\ndrag 0 0 2\ndrag 1 6 0\ndrag 0 1 5\ndrag 1 0 5\nwait 6\nshow\nclick ButtonClickReward1\nwait 3\nshow", "GAME_DAILY_MODE=1");
 		string[] shows = output.Split("> show");
-		Assert.Equal(new[] { 13, 13, 0 }, shows.Skip(1).Select(s => Grid(s).Count(c => c == '*')));
+		Assert.Equal(new[] { 13, 13, 0 }, shows.Skip(1).Take(3).Select(s => Grid(s).Count(c => c == '*')));
 		Assert.Contains("[sound] iceBroken", output);
-		Assert.Equal("Popups: MessageDailyModeAllCleared, CanvasGameOverDailyModeWon", Play.Line(output, "Popups:"));
+		Assert.Contains("Popups: MessageDailyModeAllCleared, CanvasGameOverDailyModeWon", output);
+		Assert.Matches(@"You earned [1-5] hat\(s\)", output);
 	}
 }

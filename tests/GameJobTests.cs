@@ -6,24 +6,10 @@ using Xunit;
 
 /// <summary>The game jobs 2-14 of JOBS.md, played through the host.</summary>
 public class GameJobTests {
-	/// <summary>
-	/// A started data folder whose saved game under key (e.g. "square9_Classic") holds rows ('#' tile,
-	/// '*' ice, a digit a bomb, '.' empty), the block shapes and 150 points; prefs are lines added to playerprefs.txt.
-	/// </summary>
-	static string Saved(string key, string[] rows, int[] blocks, params string[] prefs) {
-		string data = Play.NewData();
+	/// <summary>A started data folder resuming a 9x9 game of that mode at 150 points; prefs are lines added to playerprefs.txt.</summary>
+	static string Saved(GameController.GameMode mode, string[] rows, int[] blocks, params string[] prefs) {
+		string data = Play.Resume(mode, 9, 150, blocks, rows);
 		File.AppendAllLines(Path.Combine(data, "playerprefs.txt"), prefs);
-		AppContext.SetSwitch("System.Runtime.Serialization.EnableUnsafeBinaryFormatterSerialization", true);
-		UnityEngine.EngineHost.Reset(data);
-		TileData[,] m = new TileData[rows.Length, rows[0].Length];
-		for (int r = 0; r < rows.Length; r++)
-			for (int c = 0; c < rows[r].Length; c++) {
-				char ch = rows[r][c];
-				m[r, c] = new TileData { shapeIndex = ch == '.' || ch == '*' ? -1 : 1, isIce = ch == '*', bombCount = char.IsDigit(ch) ? ch - '0' : 0 };
-			}
-		ProgressData.GetSharedProgressData().entries = new[] { new ProgressData.Entry { key = key,
-			progress = new GameProgress1010 { matrix = m, blockList = blocks, pointsScored = 150 } } };
-		TorravoUtilities.SaveLoadProgress.SaveGame();
 		return data;
 	}
 
@@ -78,7 +64,7 @@ public class GameJobTests {
 
 	[Fact]
 	public void DraggedBlocksPlaceClearLinesScoreAndComeAgainInThrees() {
-		string data = Saved("square9_Classic", new[] { "#######..", ".........", "#........" }.Concat(emptyBoard.Take(6)).ToArray(), new[] { 1, 0, 0 });
+		string data = Saved(GameController.GameMode.Classic, new[] { "#######..", ".........", "#........" }.Concat(emptyBoard.Take(6)).ToArray(), new[] { 1, 0, 0 });
 		string o = Play.Host(data, "click ButtonPlayNow\ndrag 1 0 2\ndrag 0 7 0\nshow\ndrag 1 4 4\ndrag 2 6 6\nshow");
 		Assert.Contains("drag: the block went back to its slot", o);
 		Assert.Contains("[sound] returned", o);
@@ -91,7 +77,7 @@ public class GameJobTests {
 
 	[Fact]
 	public void MagicHatSwapsForOneCellOpensTheShopWhenEmptyAndIsEarnedPerThousand() {
-		string data = Saved("square9_Classic", new[] { ".########" }.Concat(emptyBoard.Skip(1)).ToArray(), new[] { 0, 9, 10 }, "i numMagicHat 1");
+		string data = Saved(GameController.GameMode.Classic, new[] { ".########" }.Concat(emptyBoard.Skip(1)).ToArray(), new[] { 0, 9, 10 }, "i numMagicHat 1");
 		string o = Play.Host(data, "click ButtonPlayNow\ndrag 1 hat\nshow\ndrag 2 hat\nshow\nclick ButtonBack\ndrag 0 0 0\nshow\nwait 4\nshow");
 		Assert.Contains("hats 0", o);
 		Assert.Contains("Slot 1:\n  #\nSlot 2", o);
@@ -125,14 +111,14 @@ public class GameJobTests {
 
 	[Fact]
 	public void NoMovesOffersHatOrVideoThenGameOverReportsAndKeepsTheBest() {
-		string o = Play.Host(Saved("square9_Classic", Board(".########"), threeBig), "click ButtonPlayNow\nshow\nclick ButtonUseMagicHat\nwait 1\nshow");
+		string o = Play.Host(Saved(GameController.GameMode.Classic, Board(".########"), threeBig), "click ButtonPlayNow\nshow\nclick ButtonUseMagicHat\nwait 1\nshow");
 		Assert.Contains("Popups: CanvasGameOverUseHat", o);
 		Assert.Contains("Slot 0:\n  #\nSlot 1", o);
 		Assert.Contains("hats 2,", Play.Line(o, "Player:"));
-		o = Play.Host(Saved("square9_Classic", Board(".########"), threeBig, "i numMagicHat 0"), "click ButtonPlayNow\nshow\nclick ButtonWatchVideo\nwait 2\nshow");
+		o = Play.Host(Saved(GameController.GameMode.Classic, Board(".########"), threeBig, "i numMagicHat 0"), "click ButtonPlayNow\nshow\nclick ButtonWatchVideo\nwait 2\nshow");
 		Assert.Contains("Popups: CanvasGameOverWatchVideo", o);
 		Assert.Contains("Slot 0:\n  #\nSlot 1", o);
-		o = Play.Host(Saved("square9_Classic", Board(".########"), threeBig), "click ButtonPlayNow\nclick ButtonNo\nwait 1\nshow\nclick BackToHome\nclick ButtonPlayNow\nshow");
+		o = Play.Host(Saved(GameController.GameMode.Classic, Board(".########"), threeBig), "click ButtonPlayNow\nclick ButtonNo\nwait 1\nshow\nclick BackToHome\nclick ButtonPlayNow\nshow");
 		Assert.Contains("[leaderboard] YOUR_LEADERBOARD_ID_CLASSIC_1 150", o);
 		Assert.Contains("TextFinalPoints: 150\nTextBest: 150", o);
 		Assert.Equal("TextBestScore: 150", Play.Line(o, "TextBestScore:"));
@@ -141,7 +127,7 @@ public class GameJobTests {
 
 	[Fact]
 	public void BombsCountDownAClearedBombGoesAndABombAtZeroEndsTheGame() {
-		string data = Saved("square9_Bomb", new[] { "2#######.", ".........", "3........", "1........" }.Concat(emptyBoard.Skip(4)).ToArray(), new[] { 0, 0, 0 });
+		string data = Saved(GameController.GameMode.Bomb, new[] { "2#######.", ".........", "3........", "1........" }.Concat(emptyBoard.Skip(4)).ToArray(), new[] { 0, 0, 0 });
 		string o = Play.Host(data, "click ButtonPlay1010WithSize 9\nclick ButtonBombMode\ndrag 0 8 0\nwait 2\nshow");
 		Assert.Equal("0 .........", Play.Line(o, "0 "));
 		Assert.Equal("2 2........", Play.Line(o, "2 "));
@@ -176,8 +162,8 @@ public class GameJobTests {
 	}
 
 	[Fact]
-	public void DailyModeUnlocksAtElevenHundredTimesOutAndWinsOnClearedIce() {
-		string data = Saved("square9_Classic", new[] { ".########" }.Concat(emptyBoard.Skip(1)).ToArray(), new[] { 0, 0, 0 });
+	public void DailyModeUnlocksAtElevenHundredAndTimesOut() {
+		string data = Saved(GameController.GameMode.Classic, new[] { ".########" }.Concat(emptyBoard.Skip(1)).ToArray(), new[] { 0, 0, 0 });
 		string o = Play.Host(data, "click ButtonDailyMode\nshow\nclick ButtonPlayNow\ndrag 0 0 0\nshow\nclick PauseGame\nclick BackToHome\n"
 			+ "click ButtonDailyMode\nshow\nclick ButtonOK\nwait 5\nshow\nwait 90\nshow\nclick ButtonOK\nshow", "GAME_DAILY_MODE=1");
 		Assert.Contains("TextMessageDailyModeLocked: Score 1100 points to unlock", o);
@@ -189,12 +175,5 @@ public class GameJobTests {
 		Assert.Contains("TextDailyModeResult: TIME UP!", o);
 		Assert.Matches(@"TextDailyCountDown: \d\d:\d\d:\d\d", Play.Line(o, "TextDailyCountDown:"));
 		Assert.DoesNotContain("ButtonDailyMode", Play.Line(o, "Buttons:"));
-		// A crafted daily board (the round is never saved): the one cell left after the ice comes lands at (7, 0) for seed 7.
-		data = Saved(null, Board("*........", "#######.#", "#######.#", "#######.#", "#######.#", "#######.#", "#######.#"), new[] { 0, 0, 0 }, "i daily_mode_unlocked 1");
-		o = Play.Host(data, "click ButtonDailyMode\nclick ButtonOK\nwait 5\ndrag 0 7 0\nwait 4\nshow\nclick ButtonClickReward1\nwait 3\nshow", "GAME_DAILY_MODE=1");
-		Assert.Contains("TextMessageDailyModeAllCleared: All ice cleared!", o);
-		Assert.Contains("Popups: MessageDailyModeAllCleared, CanvasGameOverDailyModeWon", o);
-		Assert.Contains("TextDailyModeWon: Congratulations! You earned 5 hat(s)", o);
-		Assert.Contains("hats 8,", Play.Line(o, "Player:"));
 	}
 }

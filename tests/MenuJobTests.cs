@@ -118,7 +118,6 @@ public class MenuJobTests {
 		Assert.StartsWith("Player: hats 4,", Play.Line(Play.Host(data, "show"), "Player:"));
 		// Prefs without player data: the old binary save file is read.
 		Pref(data, "numMagicHat");
-		System.AppContext.SetSwitch("System.Runtime.Serialization.EnableUnsafeBinaryFormatterSerialization", true);
 		using (FileStream f = File.Create(Path.Combine(data, "savedGames.gd"))) {
 			new System.Runtime.Serialization.Formatters.Binary.BinaryFormatter().Serialize(f, new GameData { numMagicHat = 8, isSoundOff = true });
 		}

@@ -2,6 +2,8 @@ using System;
 using System.Diagnostics;
 using System.IO;
 using System.Linq;
+using Puzzle.Spawn;
+using UnityEngine;
 using Xunit;
 
 /// <summary>
@@ -59,5 +61,31 @@ public static class Play {
 	/// <summary>The last `show` screen's line that starts with the prefix (trimmed), or null.</summary>
 	public static string Line(string output, string prefix) {
 		return output.Split('\n').Select(l => l.Trim()).LastOrDefault(l => l.StartsWith(prefix));
+	}
+
+	/// <summary>
+	/// A started data folder whose saved game for that mode and board (size, or 0 for hex) is the
+	/// rows ('.' empty, '#' tile, '*' ice, a digit: bomb count), the slots' shapes and the score.
+	/// </summary>
+	public static string Resume(GameController.GameMode mode, int size, int points, int[] slots, params string[] rows) {
+		string data = NewData();
+		EngineHost.Reset(data);
+		GameData.CreateNewGameData();
+		GameData.GetSharedGamedata().isHex = size == 0;
+		GameController.gameMode = mode;
+		Board.matrixWidth = Board.matrixHeight = size;
+		int n = size == 0 ? 2 * Board.N + 1 : size;
+		TileData[,] m = new TileData[n, n];
+		for (int r = 0; r < n; r++) {
+			for (int c = 0; c < n; c++) {
+				char ch = r < rows.Length && c < rows[r].Length ? rows[r][c] : '.';
+				m[r, c] = new TileData { shapeIndex = ch == '#' || char.IsDigit(ch) ? 0 : -1, isIce = ch == '*', bombCount = char.IsDigit(ch) ? ch - '0' : 0 };
+			}
+		}
+		ProgressData.SaveGameProgress1010(new GameProgress1010 { matrix = m, blockList = slots, pointsScored = points });
+		GameData.CreateNewGameData();
+		GameController.gameMode = GameController.GameMode.Classic;
+		Board.matrixWidth = Board.matrixHeight = VersionConfig.DELTA_SIZE;
+		return data;
 	}
 }
