@@ -56,7 +56,8 @@ public class Purchaser : MonoBehaviour, IStoreListener
 			didRestore = true;
 			GoogleMobileAdsDemoScript.instance.RemoveAd (true);
 		} else if (id == VersionConfig.KEY_IP_3_MAGIC_HATS) {
-			GameController game = GameController.sharedGameController != null ? GameController.sharedGameController : GameControllerHex.sharedGameController;
+			// The hex scene's GameControllerHex shares this static.
+			GameController game = GameController.sharedGameController;
 			if (game != null) {
 				game.BuyMagicHat ();
 			} else {
