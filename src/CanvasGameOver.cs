@@ -94,9 +94,9 @@ public class CanvasGameOver : CanvasGame {
 		float duration = 0.5f;
 
 		int bestScore = 0, finalScore = 0;
-		// On the hex board the best score is not read and stays 0.
 		if (GameData.GetSharedGamedata ().isHex) {
 			finalScore = GameControllerHex.sharedGameController.pointsScored;
+			bestScore =  GameControllerHex.sharedGameController.GetBestScore ();
 		} else {
 			finalScore = GameController.sharedGameController.pointsScored;
 			bestScore =  GameController.sharedGameController.GetBestScore ();

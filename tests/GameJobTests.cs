@@ -50,6 +50,10 @@ public class GameJobTests {
 		Assert.Equal(4, o.Split(" 0 .....    \n 1 ......   \n").Length - 1);
 		foreach (string m in new[] { "classic", "bomb", "hard", "rotate" }) Assert.Contains("home_click_play_hex_" + m, o);
 		Assert.Contains("RotateBlock2", Play.Line(o, "Buttons:"));
+		string data = Play.Resume(GameController.GameMode.Classic, 0, 235, threeBig, Board());
+		File.AppendAllLines(Path.Combine(data, "playerprefs.txt"), new[] { "i bestScoredHex 500" });
+		o = Play.Host(data, "click ButtonPlayHex\nclick ButtonClassic\nclick ButtonNo\nwait 1\nshow");
+		Assert.Contains("TextFinalPoints: 235\nTextBest: 500", o);
 	}
 
 	[Fact]
