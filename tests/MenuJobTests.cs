@@ -1,6 +1,7 @@
 using System.IO;
 using System.Linq;
 using System.Text.RegularExpressions;
+using UnityEngine;
 using Xunit;
 
 /// <summary>Jobs 15-29: saved progress, skins, shop, rewards, sharing, menus, data, cloud, ads, sound, analytics.</summary>
@@ -180,26 +181,26 @@ public class MenuJobTests {
 		string output = Play.Host(Play.NewData(), "show\nclick CloseCanvas\nshow");
 		Assert.Contains("TextDebug: ", output);
 		Assert.DoesNotContain("TextDebug", output.Substring(output.IndexOf("> click CloseCanvas")));
-		UnityEngine.EngineHost.Reset(Play.NewData(false));
-		UnityEngine.GameObject logo = new UnityEngine.GameObject("Logo");
-		UnityEngine.RectTransform rect = logo.AddComponent<UnityEngine.RectTransform>();
-		logo.AddComponent<UnityEngine.UI.Image>().sprite = UnityEngine.Sprite.Create("Logo", 40, 30);
-		logo.AddComponent<AutoNativeSize>();
-		RotateAroundForever halo = new UnityEngine.GameObject("Halo").AddComponent<RotateAroundForever>();
-		ScaleForever gift = new UnityEngine.GameObject("Gift").AddComponent<ScaleForever>();
-		SmileFace smile = new UnityEngine.GameObject("Smile").AddComponent<SmileFace>();
-		smile.sp = smile.gameObject.AddComponent<UnityEngine.SpriteRenderer>();
-		smile.smile1 = UnityEngine.Sprite.Create("Smile1", 1, 1);
-		smile.smile2 = UnityEngine.Sprite.Create("Smile2", 1, 1);
-		smile.StartAnimate();
-		UnityEngine.EngineHost.Run(0.5f);
-		Assert.Equal(new UnityEngine.Vector2(40, 30), rect.sizeDelta);
-		Assert.NotEqual(0f, halo.transform.eulerAngles.z);
-		Assert.True(gift.transform.localScale.x > 1f);
-		Assert.Same(smile.smile1, smile.sp.sprite);
-		UnityEngine.EngineHost.Run(0.3f);
-		Assert.Same(smile.smile2, smile.sp.sprite);
-		UnityEngine.EngineHost.Run(9.5f);
-		Assert.True(halo.transform.eulerAngles.z > 1f && gift.transform.localScale.x > 1f);
+		string data = Play.Resume(GameController.GameMode.DoubleCross, 7, 0, new[] { 0, 0, 0 }, "######.");
+		Pref(data, "i " + DailyModeButton.keyUnlocked + " 1");
+		EngineHost.Reset(data);
+		VersionConfig.DAILY_MODE = true;
+		GameHost.Commands.Start();
+		VersionConfig.DAILY_MODE = false;
+		Assert.Equal(Vector2.one, GameObject.Find("Logo").GetComponent<RectTransform>().sizeDelta);
+		Assert.Equal(Vector2.one, GameObject.Find("Star2").GetComponent<RectTransform>().sizeDelta);
+		Assert.True(GameObject.Find("Halo").transform.eulerAngles.z != 0f && GameObject.Find("ImageGift").transform.localScale.x > 1f);
+		GameHost.Commands.Run("click ButtonPlayDoubleCross");
+		GameObject block = GameController.sharedGameController.blockList.GetComponent<BlockList>().blocks[0];
+		Vector2 grab = Camera.main.WorldToScreenPoint(block.GetComponent<BoxCollider>().bounds.center);
+		EngineHost.SetTouches(new Touch { position = grab, phase = TouchPhase.Began });
+		EngineHost.Frame();
+		Vector3 shift = GameController.sharedGameController.board.GetComponent<Board>().GetBlockPositionForTopLeft(block, 6, 0) - block.transform.position;
+		EngineHost.SetTouches(new Touch { position = Camera.main.WorldToScreenPoint(Camera.main.ScreenToWorldPoint(grab) + shift), phase = TouchPhase.Moved });
+		EngineHost.Run(0.35f);
+		SmileFace[] smiles = EngineHost.AllObjects().Select(o => o.GetComponent<SmileFace>()).Where(f => f && f.gameObject.activeInHierarchy).ToArray();
+		Assert.Equal(7, smiles.Length);
+		Assert.All(smiles, f => Assert.Equal("Smile1", f.sp.sprite.name));
+		Assert.Equal(0, EngineHost.ExceptionCount);
 	}
 }
