@@ -52,9 +52,8 @@ public class FirebaseRemoteConfig : MonoBehaviour
         defaults.Add(FBASE_FREE_GIFT_TIME, 4);
         defaults.Add(FBASE_FREE_GIFT_VALUE, 1);
         defaults.Add(FBASE_SHARE_FB_END_PERCENT, 50);
-        // The fallback for this list is an array, but it is read back below as a comma-separated
-        // string.
-        defaults.Add(FBASE_MORE_GAMES_DATA, new string[] { });
+        // The fallback for this list is an empty comma-separated string, as it is read back below.
+        defaults.Add(FBASE_MORE_GAMES_DATA, "");
         
         Firebase.RemoteConfig.FirebaseRemoteConfig.SetDefaults(defaults);
         // A zero cache expiration asks for fresh values on every start.
@@ -85,7 +84,7 @@ public class FirebaseRemoteConfig : MonoBehaviour
             string moreGamesJson = Firebase.RemoteConfig.FirebaseRemoteConfig.GetValue(FBASE_MORE_GAMES_DATA).StringValue;
             // Each comma-separated entry is the "imageUrl&appId" string that ButtonMoreGames
             // expects.
-            moreGamesData = moreGamesJson.Split(',');
+            moreGamesData = moreGamesJson.Split(new char[] { ',' }, System.StringSplitOptions.RemoveEmptyEntries);
             Debug.Log("magicHatMinReward " + magicHatMinReward);
             Debug.Log("magicHatMaxReward " + magicHatMaxReward);
             Debug.Log("shareSocialReward " + shareSocialReward);

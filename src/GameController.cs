@@ -590,6 +590,7 @@ public class GameController : MonoBehaviour
 				TouchMoved();
 				break;
 			case TouchPhase.Ended:
+			case TouchPhase.Canceled:
 				TouchEnded();
 				break;
 			}
@@ -644,8 +645,6 @@ public class GameController : MonoBehaviour
 						canFill = boardMono.CheckBlockIsValid (gameObjectToDrag, true);
 						if (gameMode == GameMode.DoubleCross) {
 							if (canFill) {
-								int[] rowsBlock;
-								int[] colsBlock;
 								boardMono.CheckBlockFillAnyRows2 (gameObjectToDrag, out rowsBlock);
 								boardMono.CheckBlockFillAnyColumns2 (gameObjectToDrag, out colsBlock);
 								boardMono.HighlightRowsAndColsCanClear (rowsBlock, colsBlock);
@@ -993,6 +992,9 @@ public class GameController : MonoBehaviour
 				gameObjectToDrag.transform.localScale = localScaleOriginal;
 				gameObjectToDrag.transform.position = localPosOriginal;
 				draggingMode = false;
+				canFill = false;
+				gameObjectToDrag = null;
+				currentTopLeftIndex = Vector3.one * -1;
 			}
 		}
 	}

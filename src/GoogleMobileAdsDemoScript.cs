@@ -106,7 +106,9 @@ public class GoogleMobileAdsDemoScript : MonoBehaviour
 		string KEY_ADS_BANNER = VersionConfig.KEY_ADS_BANNER;
 
 
-		// Create a banner at the bottom of the screen.
+		// Create a banner at the bottom of the screen, in place of the one before.
+		if (this.bannerView != null)
+			this.bannerView.Destroy ();
 		this.bannerView = new BannerView (KEY_ADS_BANNER,
             AdSize.SmartBanner, AdPosition.Bottom);
 		this.bannerView.OnAdLoaded += this.HandleAdLoaded;
@@ -121,7 +123,9 @@ public class GoogleMobileAdsDemoScript : MonoBehaviour
 		string KEY_ADS_INTERSTITIAL_KEY = VersionConfig.KEY_ADS_INTERSTITIAL;
 
 
-		// Create an interstitial.
+		// Create an interstitial, in place of the one before.
+		if (this.interstitial != null)
+			this.interstitial.Destroy ();
 		this.interstitial = new InterstitialAd(KEY_ADS_INTERSTITIAL_KEY);
 
 		// Register for ad events.

@@ -158,6 +158,7 @@ public class SoundMusicToogle : MonoBehaviour
 			} else {
 				spriteState.pressedSprite = spriteSoundOnHover;
 			}
+			btn.spriteState = spriteState;
 		}
 	}
 
@@ -180,6 +181,7 @@ public class SoundMusicToogle : MonoBehaviour
 			} else {
 				spriteState.pressedSprite = spriteMusicOnHover;
 			}
+			btn.spriteState = spriteState;
 		}
 	}
 

@@ -28,7 +28,9 @@ public class WWWImage : MonoBehaviour
             // the request is still open inside the using block.
             yield return www;
             RawImage image = GetComponent<RawImage>();
-            GetComponent<RawImage>().texture = www.texture;
+            // A failed download keeps the image it had.
+            if (string.IsNullOrEmpty(www.error))
+                GetComponent<RawImage>().texture = www.texture;
         }
     }
 

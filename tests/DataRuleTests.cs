@@ -79,6 +79,8 @@ public class DataRuleTests {
 			Assert.Contains("TextNumMagicHat: 6", Commands.Show());
 			Commands.Quit();
 			Assert.Equal(2, EngineHost.Logged.FindAll(l => l.Contains("declined")).Count);
+			// Each banner that was shown (one a start's update notice) is gone with the ads.
+			Assert.Equal(EngineHost.Logged.FindAll(l => l.Contains("banner shown")).Count, EngineHost.Logged.FindAll(l => l.Contains("banner hidden")).Count);
 		} finally {
 			UnityPurchasing.ApprovePurchasesForTest(false);
 			Commands.Quit();

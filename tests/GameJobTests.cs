@@ -58,7 +58,10 @@ public class GameJobTests {
 
 	[Fact]
 	public void DoubleCrossIsSevenBySevenWithoutHatAndShowsItsTutorial() {
-		string o = Play.Host(Play.NewData(), "click ButtonPlayDoubleCross\ndrag 0 0 0\nclick ButtonTurorialDoubleCross\nshow");
+		string data = Play.NewData();
+		File.AppendAllLines(Path.Combine(data, "playerprefs.txt"), new[] { "i bestScored0 30", "i bestScoredDoubleCross 40" });
+		string o = Play.Host(data, "click ButtonPlayDoubleCross\ndrag 0 0 0\nclick ButtonTurorialDoubleCross\nshow");
+		Assert.Equal("TextBestScore: 40", Play.Line(o, "TextBestScore:"));
 		Assert.Equal("6 .......", Play.Line(o, "6 "));
 		Assert.Null(Play.Line(o, "7 "));
 		Assert.Contains("=== Group 0:", o);
