@@ -79,7 +79,7 @@ public class DataRuleTests {
 			Assert.Contains("TextNumMagicHat: 6", Commands.Show());
 			Commands.Quit();
 			Assert.Equal(2, EngineHost.Logged.FindAll(l => l.Contains("declined")).Count);
-			// Each banner that was shown (one a start's update notice) is gone with the ads.
+			// Each banner shown (one for each update notice at start) is hidden once the ads are removed.
 			Assert.Equal(EngineHost.Logged.FindAll(l => l.Contains("banner shown")).Count, EngineHost.Logged.FindAll(l => l.Contains("banner hidden")).Count);
 		} finally {
 			UnityPurchasing.ApprovePurchasesForTest(false);
