@@ -52,7 +52,7 @@ public class DailyModeButton : MonoBehaviour {
 		if(!PlayerPrefs.HasKey(keyUnlocked)) {
 			PlayerPrefs.SetInt(keyUnlocked,1);
 			GameObject o = Resources.Load("Prefab/MessageDailyModeUnlocked") as GameObject;
-			GameObject prefabDailyModeMessageUnlocked=(GameObject)GameObject.Instantiate(o);
+			GameObject prefabDailyModeMessageUnlocked=GameObject.Instantiate(o);
 			Bounds cameraBounds=Utilities.OrthographicBounds();
 			RectTransform rect=prefabDailyModeMessageUnlocked.GetComponent<RectTransform>();
 			// With the camera centred on the origin, the message starts just above the top edge

@@ -43,7 +43,7 @@ public class GlobalServices : MonoBehaviour {
 		NotificationCenter.DefaultCenter.PostNotification (shareInstance, UpdateNotificationID);
 		
 		GameObject signInPrefab = Resources.Load<GameObject>("Prefab/CanvasSignIn");
-		GameObject canvasSignIn=(GameObject)GameObject.Instantiate(signInPrefab);
+		GameObject canvasSignIn=GameObject.Instantiate(signInPrefab);
 
 		// Sign In
 		Social.localUser.Authenticate ((bool success) => {
@@ -166,7 +166,7 @@ public class GlobalServices : MonoBehaviour {
 		int maxScores=GetMaxScore(isHex,gameMode);
 		// Integer division gives a 0..10 band: 36000 of 80000 is 360000/80000 = 4. scores*10
 		// overflows past about 214 million.
-		int num=(int)Mathf.Floor(scores*10/maxScores);
+		int num=scores*10/maxScores;
 		if(num>10) {
 			num=10;
 		}

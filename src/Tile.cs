@@ -56,7 +56,7 @@ public class Tile : MonoBehaviour
 
 		GetComponent<SpriteRenderer> ().enabled = false;
 
-		bombObject = Instantiate (GameController.sharedGameController.bombPrefab) as GameObject;
+		bombObject = Instantiate (GameController.sharedGameController.bombPrefab);
 		GameObject bombEffect = bombObject.transform.Find("Bomb").gameObject;
 
 		bombObject.transform.parent = transform;
@@ -198,7 +198,7 @@ public class Tile : MonoBehaviour
 
 		if (tileDots == null) {
 			GameObject prefab = Resources.Load<GameObject> ("Prefab/TileDots");
-			tileDots = Instantiate (prefab) as GameObject;
+			tileDots = Instantiate (prefab);
 			tileDots.transform.SetParent (this.gameObject.transform);
 			tileDots.transform.localPosition = Vector3.zero;
 			tileDots.transform.localScale = Vector3.one;

@@ -11,7 +11,7 @@ public class Utilities : MonoBehaviour {
 	/// screen gives 5.625 by 10.
 	/// </summary>
 	public static Bounds OrthographicBounds() {
-		float screenAspect = (float)Screen.width / (float)Screen.height;
+		float screenAspect = (float)Screen.width / Screen.height;
 		float cameraHeight = Camera.main.orthographicSize * 2;
 		Bounds bounds = new Bounds(Camera.main.transform.position, new Vector3(cameraHeight * screenAspect, cameraHeight, 0));
 		return bounds;
@@ -19,7 +19,7 @@ public class Utilities : MonoBehaviour {
 
 	public static Color getColorFromRGB(int red, int green, int blue) {
 		// Maps 0..255 channels to Unity's 0..1 range, for example 255 to 1.0 and 51 to 0.2.
-		return new Color((float)red / 255f, (float)green / 255f, (float)blue / 255f);
+		return new Color(red / 255f, green / 255f, blue / 255f);
 	}
 
 	public static Color getLighterColor(Color color) {
