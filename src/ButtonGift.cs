@@ -16,8 +16,7 @@ public class ButtonGift : MonoBehaviour {
 	void Start () {
 		if(PlayerPrefs.HasKey(keyTime)) {
 			// Stored as a DateTime.ToBinary string. A non-numeric value makes ToInt64 throw.
-			long temp=System.Convert.ToInt64(PlayerPrefs.GetString(keyTime));
-			timeToPlayDailyAgain=System.DateTime.FromBinary(temp);
+			timeToPlayDailyAgain=System.DateTime.FromBinary(System.Convert.ToInt64(PlayerPrefs.GetString(keyTime)));
 			InvokeRepeating("UpdateDailyModeCountDown", 0f, 1f);
 		} else {
 			// First run stores now, so the gift is ready at once and no countdown starts.
@@ -27,8 +26,7 @@ public class ButtonGift : MonoBehaviour {
 	}
 
 	public void ReceiveGift () {
-		timeToPlayDailyAgain=System.DateTime.Now;
-		timeToPlayDailyAgain=timeToPlayDailyAgain.AddHours(FirebaseRemoteConfig.freeGiftTime);
+		timeToPlayDailyAgain=System.DateTime.Now.AddHours(FirebaseRemoteConfig.freeGiftTime);
 		PlayerPrefs.SetString(keyTime,timeToPlayDailyAgain.ToBinary().ToString());
 		InvokeRepeating("UpdateDailyModeCountDown", 0f, 1f);
 		//Add mana here

@@ -22,9 +22,8 @@ public class CanvasAddMagicHat : CanvasGame {
 	public override void Start()
 	{
 		base.Start ();
-		int hatRewarded = numHatsRewarded;
 		if (textMessage) {
-			textMessage.text = "You received " + hatRewarded +" Magic Hats!";
+			textMessage.text = "You received " + numHatsRewarded +" Magic Hats!";
 		}
 		AudioManager.PlaySound (AudioManager.Instance ().newMagicHat);
 	}

@@ -188,7 +188,7 @@ public class CanvasMainMenu : CanvasGame
         string canvasSettingsResource = "Prefab/CanvasSelectSkin";
 
         GameObject canvasSettingsPrefab = Resources.Load(canvasSettingsResource) as GameObject;
-        GameObject canvasSettingsObj = GameObject.Instantiate(canvasSettingsPrefab);
+        GameObject.Instantiate(canvasSettingsPrefab);
 
         FirebaseAnalytics.LogEvent(VersionConfig.PREFIX+"home_click_settings");
 
@@ -227,7 +227,7 @@ public class CanvasMainMenu : CanvasGame
             string canvasMessageResource = "Prefab/CanvasDidRemoveAds";
 
             GameObject canvasMessagePrefab = Resources.Load(canvasMessageResource) as GameObject;
-            GameObject canvasMessageObj = GameObject.Instantiate(canvasMessagePrefab);
+            GameObject.Instantiate(canvasMessagePrefab);
                 
         }
     }
@@ -249,8 +249,7 @@ public class CanvasMainMenu : CanvasGame
 
     public void ButtonShowTutorial()
     {
-        string tutorial_scene = "TutorialScene";
-        SceneManager.LoadScene(tutorial_scene);
+        SceneManager.LoadScene(VersionConfig.SCENE_TUTORIAL);
         FirebaseAnalytics.LogEvent(VersionConfig.PREFIX+"home_click_tutorial");
     }
 

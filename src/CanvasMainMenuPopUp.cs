@@ -49,7 +49,7 @@ public class CanvasMainMenuPopUp : MonoBehaviour
             string canvasMessageResource = "Prefab/CanvasDidRemoveAds";
 
             GameObject canvasMessagePrefab = Resources.Load(canvasMessageResource) as GameObject;
-            GameObject canvasMessageObj = GameObject.Instantiate(canvasMessagePrefab);
+            GameObject.Instantiate(canvasMessagePrefab);
                 
         }
     }

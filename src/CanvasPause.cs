@@ -37,9 +37,8 @@ public class CanvasPause : CanvasGame {
         } else {
             GameController.sharedGameController.RestartGame();
         }
-    
-        GameData gd = GameData.GetSharedGamedata();
-        if (gd.isAdmobEnable) {
+
+        if (gamedata.isAdmobEnable) {
             // Random.Range with ints excludes the upper bound, giving 1 to 100; a remote value of
             // 30 shows an ad about 30% of the time.
             if (Random.Range(1, 101) <= FirebaseRemoteConfig.intersReplayPercent) {

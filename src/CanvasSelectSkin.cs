@@ -28,7 +28,6 @@ public class CanvasSelectSkin : MonoBehaviour
 			numColor++;
 		}
 
-		GameData gamedata = GameData.GetSharedGamedata();
 		ButtonSelect(ThemeModeController.CurrentSkinIndex());
 	}
 	

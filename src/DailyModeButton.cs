@@ -21,8 +21,7 @@ public class DailyModeButton : MonoBehaviour {
 	void Start () {
 		if(PlayerPrefs.HasKey(keyUnlocked)) {
 			if(PlayerPrefs.HasKey(keyTime)) {
-				long temp=System.Convert.ToInt64(PlayerPrefs.GetString(keyTime));
-				timeToPlayDailyAgain=System.DateTime.FromBinary(temp);
+				timeToPlayDailyAgain=System.DateTime.FromBinary(System.Convert.ToInt64(PlayerPrefs.GetString(keyTime)));
 			} else {
 				System.DateTime now=System.DateTime.Now;
 				// Defaults to midnight today, which is already past, so the mode is playable

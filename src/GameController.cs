@@ -204,12 +204,11 @@ public class GameController : MonoBehaviour
 		UpdateBestScoreText ();
 		UpdateNumMagicHatText ();
 
-		float y = 0;
 		boardMono = board.GetComponent<Board> ();
 		boardMono.gameMode = gameMode;
 		GameProgress1010 currentGameProgress = ProgressData.GetGameProgress1010 ();
 		if (currentGameProgress != null) {
-			boardMono.InitBoard (y, currentGameProgress.matrix);
+			boardMono.InitBoard (0, currentGameProgress.matrix);
 			boardMono.bombGenerateCount = currentGameProgress.bombGenerateCount;
 			blockList.GetComponent<BlockList> ().RandomBlocks (currentGameProgress.blockList);
 			pointsScored = currentGameProgress.pointsScored;
@@ -220,7 +219,7 @@ public class GameController : MonoBehaviour
 			// A resumed board may have no moves left, so it is checked right away.
 			CheckGameOver ();
 		} else {
-			boardMono.InitBoard (y, null);
+			boardMono.InitBoard (0, null);
 			blockList.GetComponent<BlockList> ().RandomBlocks (null);
 		}
 
@@ -928,8 +927,7 @@ public class GameController : MonoBehaviour
 		numHatAdding = numHat;
 		// Rounds down to the last thousand. For example, 2350 shows "Reached 2000".
 		panelNumHatAddMono.textMessage.text = "Reached " + ((pointsScored / 1000) * 1000);
-		Vector3 pos = Vector3.zero;
-		panelNumHatAdd.transform.position = pos;
+		panelNumHatAdd.transform.position = Vector3.zero;
 		panelNumHatAdd.transform.localScale = Vector3.zero;
 		iTween.ScaleTo (panelNumHatAdd.gameObject, iTween.Hash ("scale", Vector3.one, "time", 1f, "easeType", iTween.EaseType.easeOutElastic));
 		iTween.MoveTo (panelNumHatAdd.gameObject, iTween.Hash ("position", magicHat.transform.position, "delay", 1.5f + 0.1f, "time", 0.5f, "easeType", iTween.EaseType.easeInSine,

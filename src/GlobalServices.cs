@@ -66,7 +66,7 @@ public class GlobalServices : MonoBehaviour {
 			GameObject.Destroy(canvasSignIn);
 		});
 		
-		ProgressData progressData=ProgressData.GetSharedProgressData();
+		ProgressData.GetSharedProgressData();
 		SaveLoadProgress.SaveGame();
 		ThemeModeController.UpdateThemMode();
 	}

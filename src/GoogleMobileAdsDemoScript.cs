@@ -46,7 +46,6 @@ public class GoogleMobileAdsDemoScript : MonoBehaviour
 		// may still see null.
 		instance = this;
 		RequestRewardAds ();
-		NotificationCenter defaultCenter = NotificationCenter.DefaultCenter;
 		// Rebuilds or removes ads whenever GlobalServices posts an update, see
 		// UpdateWithNewGameData.
 		NotificationCenter.DefaultCenter.AddObserver (this, GlobalServices.UpdateNotificationID);
@@ -103,13 +102,10 @@ public class GoogleMobileAdsDemoScript : MonoBehaviour
 
 	private void RequestBanner()
 	{
-		string KEY_ADS_BANNER = VersionConfig.KEY_ADS_BANNER;
-
-
 		// Create a banner at the bottom of the screen, in place of the one before.
 		if (this.bannerView != null)
 			this.bannerView.Destroy ();
-		this.bannerView = new BannerView (KEY_ADS_BANNER,
+		this.bannerView = new BannerView (VersionConfig.KEY_ADS_BANNER,
             AdSize.SmartBanner, AdPosition.Bottom);
 		this.bannerView.OnAdLoaded += this.HandleAdLoaded;
 		this.bannerView.OnAdFailedToLoad += this.HandleAdFailedToLoad;
@@ -120,13 +116,10 @@ public class GoogleMobileAdsDemoScript : MonoBehaviour
 
 	private void RequestInterstitial()
 	{
-		string KEY_ADS_INTERSTITIAL_KEY = VersionConfig.KEY_ADS_INTERSTITIAL;
-
-
 		// Create an interstitial, in place of the one before.
 		if (this.interstitial != null)
 			this.interstitial.Destroy ();
-		this.interstitial = new InterstitialAd(KEY_ADS_INTERSTITIAL_KEY);
+		this.interstitial = new InterstitialAd(VersionConfig.KEY_ADS_INTERSTITIAL);
 
 		// Register for ad events.
 		this.interstitial.OnAdLoaded += this.HandleInterstitialLoaded;
@@ -144,10 +137,9 @@ public class GoogleMobileAdsDemoScript : MonoBehaviour
 		if (isRewardAdsLoading)
 			return;
 		isRewardAdsLoading = true;
-		string KEY_ADS_REWARDK = VersionConfig.KEY_ADS_REWARD_NO_MOVES;
 		RewardBasedVideoAd ads = RewardBasedVideoAd.Instance;
 		AdRequest request = new AdRequest.Builder ().Build ();
-		ads.LoadAd (request, KEY_ADS_REWARDK);
+		ads.LoadAd (request, VersionConfig.KEY_ADS_REWARD_NO_MOVES);
 
 		if (!rewardBasedEventHandlersSet) {
 			ads.OnAdLoaded += HandleRewardBasedVideoLoaded;

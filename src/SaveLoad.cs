@@ -8,8 +8,7 @@ public static class SaveLoad
     //lưu dữ liệu game đang chơi
     public static void SaveGame()
     {
-        GameData sddata = GameData.GetSharedGamedata();
-        sddata.Save();
+        GameData.GetSharedGamedata().Save();
     }
 
     //Load game từ userprefs trả về object GameData

@@ -140,7 +140,6 @@ public class SoundMusicToogle : MonoBehaviour
 	public void UpdateSoundButton ()
 	{
 		GameData data = GameData.GetSharedGamedata ();
-		Image imgButtonToogleSound = this.imgButtonToogleSound;
 		if (imgButtonToogleSound == null)
 			return;
 
@@ -165,7 +164,6 @@ public class SoundMusicToogle : MonoBehaviour
 	public void UpdateMusicButton ()
 	{
 		GameData data = GameData.GetSharedGamedata ();
-		Image imgButtonToogleMusic = this.imgButtonToogleMusic;
 		if (imgButtonToogleMusic == null)
 			return;
 		Button btn = imgButtonToogleMusic.gameObject.GetComponent<Button> ();
@@ -189,7 +187,6 @@ public class SoundMusicToogle : MonoBehaviour
 	{
 		// The game controllers are reskinned only when this panel has a day/night button.
 		if (imgButtonToogleDayNight) {
-			Image imgButtonToogleDayNight = this.imgButtonToogleDayNight;
 			if (ThemeModeController.IsDayMode ())
 				imgButtonToogleDayNight.sprite = spriteDay;
 			else

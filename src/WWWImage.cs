@@ -30,7 +30,7 @@ public class WWWImage : MonoBehaviour
             RawImage image = GetComponent<RawImage>();
             // A failed download keeps the image it had.
             if (string.IsNullOrEmpty(www.error))
-                GetComponent<RawImage>().texture = www.texture;
+                image.texture = www.texture;
         }
     }
 
