@@ -27,18 +27,18 @@ public class CanvasGame : MonoBehaviour {
 	protected void PauseGame()
 	{
 		Scene scene = SceneManager.GetActiveScene();
-		if(scene.name == "GameScene")
+		if(scene.name == VersionConfig.SCENE_GAME_1010_NAME)
 			GameController.gameState = GameController.GameState.Pause;
-		else if(scene.name == "GameSceneHex")
+		else if(scene.name == VersionConfig.SCENE_GAME_HEX_NAME)
 			GameControllerHex.gameState = GameController.GameState.Pause;
 	}
 
 	protected void ResumeGame()
 	{
 		Scene scene = SceneManager.GetActiveScene();
-		if(scene.name == "GameScene")
+		if(scene.name == VersionConfig.SCENE_GAME_1010_NAME)
 			GameController.gameState = GameController.GameState.Playing;
-		else if(scene.name == "GameSceneHex")
+		else if(scene.name == VersionConfig.SCENE_GAME_HEX_NAME)
 			GameControllerHex.gameState = GameController.GameState.Playing;
 	}
 

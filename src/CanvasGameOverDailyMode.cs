@@ -36,7 +36,7 @@ public class CanvasGameOverDailyMode : CanvasGame {
 
 	public void ButtonOK()
 	{
-		SceneManager.LoadScene ("MainMenuScene");
+		SceneManager.LoadScene (VersionConfig.SCENE_MAIN_MENU_NAME);
 	}
 	# endregion
 }

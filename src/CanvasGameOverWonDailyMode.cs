@@ -107,7 +107,7 @@ public class CanvasGameOverWonDailyMode : CanvasGame {
 
 	public void ButtonOK()
 	{
-		SceneManager.LoadScene ("MainMenuScene");
+		SceneManager.LoadScene (VersionConfig.SCENE_MAIN_MENU_NAME);
 	}
 	# endregion
 }
