@@ -138,7 +138,7 @@ public class BlockList : MonoBehaviour
 		Block b = go.GetComponent<Block> ();
 		b.Init (BlockRandomData.getSharedInstance ().rotated [b.shapeIndex], b.colorIndex);
 		GameController.sharedGameController.SaveBlockList ();
-		GameController.sharedGameController.CheckGameOVer ();
+		GameController.sharedGameController.UpdateBlockHint ();
 	}
 
 	void UpdateRotateButtons ()

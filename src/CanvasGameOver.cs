@@ -64,9 +64,9 @@ public class CanvasGameOver : CanvasGame {
 	public void CheckTest()
 	{
 		if (GameData.GetSharedGamedata ().isHex) {
-			GameControllerHex.sharedGameController.CheckGameOVer ();
+			GameControllerHex.sharedGameController.UpdateBlockHint ();
 		} else {
-			GameController.sharedGameController.CheckGameOVer ();
+			GameController.sharedGameController.UpdateBlockHint ();
 		}
 	}
 

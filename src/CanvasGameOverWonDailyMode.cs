@@ -65,13 +65,13 @@ public class CanvasGameOverWonDailyMode : CanvasGame {
 			}
 		}
 		selectedButton = giftButtons [i];
-		Vector3 pos = selectedButton.transform.position;
-		pos.y += 25;
-		Vector3 pos1 = selectedButton.transform.position;
-		pos1.y -= 50;
+		Vector3 posUp = selectedButton.transform.position;
+		posUp.y += 25;
+		Vector3 posDown = selectedButton.transform.position;
+		posDown.y -= 50;
 		// Hop 25 up, then end 50 below the start; ShowReward runs when the second move ends.
-		iTween.MoveTo (selectedButton.gameObject, iTween.Hash ("position", pos, "time", 0.2f, "easeType", iTween.EaseType.easeOutBack));
-		iTween.MoveTo (selectedButton.gameObject, iTween.Hash ("position", pos1, "delay", 0.2f,"time", 0.3f, "easeType", iTween.EaseType.easeOutBack, "oncompletetarget",gameObject, "oncomplete", "ShowReward"));
+		iTween.MoveTo (selectedButton.gameObject, iTween.Hash ("position", posUp, "time", 0.2f, "easeType", iTween.EaseType.easeOutBack));
+		iTween.MoveTo (selectedButton.gameObject, iTween.Hash ("position", posDown, "delay", 0.2f,"time", 0.3f, "easeType", iTween.EaseType.easeOutBack, "oncompletetarget",gameObject, "oncomplete", "ShowReward"));
 	}
 
 	void ShowReward()

@@ -196,9 +196,9 @@ public class CanvasMainMenu : CanvasGame
 
     public void ButtonMoreSettings()
     {
-        string canvasMygamesResource = "Prefab/CanvasMoreSettingsPopup";
+        string canvasMoreSettingsResource = "Prefab/CanvasMoreSettingsPopup";
 
-        GameObject messagePopupPrefab = Resources.Load(canvasMygamesResource) as GameObject;
+        GameObject messagePopupPrefab = Resources.Load(canvasMoreSettingsResource) as GameObject;
         GameObject.Instantiate(messagePopupPrefab);
 
         FirebaseAnalytics.LogEvent(VersionConfig.PREFIX+"home_click_more_settings");

@@ -50,21 +50,21 @@ public class DailyModeButton : MonoBehaviour {
 		// Only the first unlock shows the sliding message.
 		if(!PlayerPrefs.HasKey(keyUnlocked)) {
 			PlayerPrefs.SetInt(keyUnlocked,1);
-			GameObject o = Resources.Load("Prefab/MessageDailyModeUnlocked") as GameObject;
-			GameObject prefabDailyModeMessageUnlocked=GameObject.Instantiate(o);
+			GameObject prefab = Resources.Load("Prefab/MessageDailyModeUnlocked") as GameObject;
+			GameObject messageDailyModeUnlocked=GameObject.Instantiate(prefab);
 			Bounds cameraBounds=Utilities.OrthographicBounds();
-			RectTransform rect=prefabDailyModeMessageUnlocked.GetComponent<RectTransform>();
+			RectTransform rect=messageDailyModeUnlocked.GetComponent<RectTransform>();
 			// With the camera centred on the origin, the message starts just above the top edge
 			// and ends flush with it. E.g. view height 10 and message height 2 move it from y=6 to
 			// y=4.
 			Vector3 beginPosition=new Vector3(0f,(cameraBounds.size.y+rect.rect.size.y)/2f);
-			prefabDailyModeMessageUnlocked.transform.position=beginPosition;
+			messageDailyModeUnlocked.transform.position=beginPosition;
 			Vector3 endPosition=new Vector3(0f,(cameraBounds.size.y-rect.rect.size.y)/2f);
-			iTween.MoveTo(prefabDailyModeMessageUnlocked, iTween.Hash("position",endPosition,"time",0.5f));
+			iTween.MoveTo(messageDailyModeUnlocked, iTween.Hash("position",endPosition,"time",0.5f));
 			// The 3 s delay means it slides in over 0.5 s, rests 2.5 s, then slides out.
 			// GlobalServices destroys it on completion because this static method has no instance
 			// to target.
-			iTween.MoveTo(prefabDailyModeMessageUnlocked, iTween.Hash("position",beginPosition,"delay",3f,"time",0.5f,"oncompletetarget",GlobalServices.shareInstance, "oncomplete", "DestroyGameObject", "oncompleteparams", prefabDailyModeMessageUnlocked));
+			iTween.MoveTo(messageDailyModeUnlocked, iTween.Hash("position",beginPosition,"delay",3f,"time",0.5f,"oncompletetarget",GlobalServices.shareInstance, "oncomplete", "DestroyGameObject", "oncompleteparams", messageDailyModeUnlocked));
 
 		}
 	}
@@ -77,8 +77,8 @@ public class DailyModeButton : MonoBehaviour {
 			CanvasMainMenu.instance.ShowMessageDailyModeLocked();
 			return;
 		}
-		GameObject prefabDailyModeMessageUnlocked=Resources.Load<GameObject>("Prefab/CanvasGameOverDailyModeIntro");
-		Instantiate(prefabDailyModeMessageUnlocked);
+		GameObject prefabDailyModeIntro=Resources.Load<GameObject>("Prefab/CanvasGameOverDailyModeIntro");
+		Instantiate(prefabDailyModeIntro);
 	}
 
 	void UpdateDailyModeCountDown () {

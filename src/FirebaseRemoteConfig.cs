@@ -81,10 +81,10 @@ public class FirebaseRemoteConfig : MonoBehaviour
             freeGiftTime = (int)Firebase.RemoteConfig.FirebaseRemoteConfig.GetValue(FBASE_FREE_GIFT_TIME).LongValue;
             freeGiftValue = (int)Firebase.RemoteConfig.FirebaseRemoteConfig.GetValue(FBASE_FREE_GIFT_VALUE).LongValue;
             shareFBEndPercent = (int)Firebase.RemoteConfig.FirebaseRemoteConfig.GetValue(FBASE_SHARE_FB_END_PERCENT).LongValue;
-            string moreGamesJson = Firebase.RemoteConfig.FirebaseRemoteConfig.GetValue(FBASE_MORE_GAMES_DATA).StringValue;
+            string moreGamesText = Firebase.RemoteConfig.FirebaseRemoteConfig.GetValue(FBASE_MORE_GAMES_DATA).StringValue;
             // Each comma-separated entry is the "imageUrl&appId" string that ButtonMoreGames
             // expects.
-            moreGamesData = moreGamesJson.Split(new char[] { ',' }, System.StringSplitOptions.RemoveEmptyEntries);
+            moreGamesData = moreGamesText.Split(new char[] { ',' }, System.StringSplitOptions.RemoveEmptyEntries);
             Debug.Log("magicHatMinReward " + magicHatMinReward);
             Debug.Log("magicHatMaxReward " + magicHatMaxReward);
             Debug.Log("shareSocialReward " + shareSocialReward);

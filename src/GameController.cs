@@ -971,7 +971,7 @@ public class GameController : MonoBehaviour
 	/// <summary>
 	/// Refreshes only the hint block and does not end the game.
 	/// </summary>
-	public void CheckGameOVer()
+	public void UpdateBlockHint()
 	{
 		blockHint = boardMono.CheckGameOver();
 	}

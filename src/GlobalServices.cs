@@ -166,11 +166,11 @@ public class GlobalServices : MonoBehaviour {
 		int maxScores=GetMaxScore(isHex,gameMode);
 		// Integer division gives a 0..10 band: 36000 of 80000 is 360000/80000 = 4. scores*10
 		// overflows past about 214 million.
-		int num=scores*10/maxScores;
-		if(num>10) {
-			num=10;
+		int layer=scores*10/maxScores;
+		if(layer>10) {
+			layer=10;
 		}
-		return num;
+		return layer;
 	}
 
 	public int GetMaxScore (bool isHex,GameController.GameMode gameMode) {
