@@ -95,7 +95,7 @@ public class GlobalServices : MonoBehaviour {
 	/// cleared so a later resume can't grant again.
 	/// </summary>
 	void OnApplicationPause (bool pauseStatus) {
-		//Noi xu ly gift mana o day
+		// Gifts of hats are handled here.
 		if(!pauseStatus) {
 			//Share social
 			if(SoundMusicToogle.didShareSocial) {

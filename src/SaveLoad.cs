@@ -5,13 +5,13 @@ using System.IO;
 
 public static class SaveLoad
 {
-    //lưu dữ liệu game đang chơi
+    // Saves the data of the game being played.
     public static void SaveGame()
     {
         GameData.GetSharedGamedata().Save();
     }
 
-    //Load game từ userprefs trả về object GameData
+    // Loads the game from player prefs and returns it as a GameData object.
     public static GameData LoadGame()
     {
         // Player prefs are tried first; the binary save file is used only when they hold no data.
